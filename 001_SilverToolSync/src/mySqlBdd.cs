@@ -7,7 +7,7 @@ using MySql.Data.MySqlClient;
 
 namespace SilverToolSync
 {
-    public class mySqlBdd
+    public partial class mySqlBdd
     {
         //Propriétés 
         private mySqlConnexion _config;
@@ -34,7 +34,7 @@ namespace SilverToolSync
                     "Pooling=" + this._config.pooling + ";" +
                     "CharacterSet=utf8;" +
                     "DefaultCommandTimeout=0;" +
-                    "ConnectionTimeout=0;";                
+                    "ConnectionTimeout=15;";                
 
                 // Setting Config replaces the connection object; a connection opened earlier is
                 // not closed.
