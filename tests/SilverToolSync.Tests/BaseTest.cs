@@ -1,0 +1,118 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Windows.Forms;
+using MySql.Data.MySqlClient;
+using SilverToolSync;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+namespace SilverToolSync.Tests
+{
+    /// <summary>
+    /// Chaque test part de deux bases neuves (serveur et poste) chargées du schéma, et d'un fichier de paramètres qui les vise.
+    /// </summary>
+    public abstract class BaseTest
+    {
+        protected const string Serveur = "silvertool_test_serveur";
+        protected const string Poste = "silvertool_test_poste";
+        protected readonly string dirSilvertool = Path.Combine(Path.GetTempPath(), "silvertool-test-poste");
+        protected readonly Dictionary<string, string> ini;
+
+        protected BaseTest()
+        {
+            foreach (string nomBase in new[] { Serveur, Poste })
+            {
+                Sql("", "DROP DATABASE IF EXISTS " + nomBase + "; CREATE DATABASE " + nomBase);
+                using (MySqlConnection cnx = Connexion(nomBase))
+                    new MySqlScript(cnx, File.ReadAllText(Path.Combine(Path.GetDirectoryName(typeof(BaseTest).Assembly.Location), "silvertool-sync.sql"))).Execute();
+            }
+            ini = new Dictionary<string, string>
+            {
+                { "codePoste", "POSTE1" }, { "dirSilvertool", dirSilvertool }, { "nomDossier", "demo" }, { "typeAccesWebservice", "0" },
+                { "urlSilvertoolPoste", "http://127.0.0.1:8082" }, { "urlWebservicePoste", "http://127.0.0.1:8082/sources/webservices/sync-webservices.php" },
+                { "urlSilvertoolServeur", "http://127.0.0.1:8081" }, { "urlWebserviceServeur", "http://127.0.0.1:8081/sources/webservices/sync-webservices.php" },
+                { "serveur.ipServer", "127.0.0.1" }, { "serveur.port", "3306" }, { "serveur.databaseName", Serveur },
+                { "serveur.user", "silvertool" }, { "serveur.password", "silvertool" },
+                { "poste.ipServer", "127.0.0.1" }, { "poste.port", "3306" }, { "poste.databaseName", Poste },
+                { "poste.user", "silvertool" }, { "poste.password", "silvertool" },
+                { "maxTailleFluxServeurPoste", "1000000" }, { "maxTailleFluxPosteServeur", "1000000" },
+                { "maxTailleFluxWebServicesExtraction", "1000000" }, { "maxTailleFluxWebServicesMAJ", "1000000" },
+            };
+            EcritIni();
+            logFile.PurgeAncienFichierLog();
+        }
+
+        protected void EcritIni()
+        {
+            File.WriteAllLines(Path.Combine(Application.StartupPath, SilverSyncStructureApplication.nomFichierIni), ini.Select(v => v.Key + "=" + v.Value));
+        }
+
+        protected static MySqlConnection Connexion(string nomBase)
+        {
+            MySqlConnection cnx = new MySqlConnection("server=127.0.0.1;port=3306;user id=silvertool;password=silvertool;SslMode=None;database=" + nomBase);
+            cnx.Open();
+            return cnx;
+        }
+
+        protected static void Sql(string nomBase, string requete)
+        {
+            using (MySqlConnection cnx = Connexion(nomBase))
+                new MySqlCommand(requete, cnx).ExecuteNonQuery();
+        }
+
+        /// <summary>
+        /// Lignes de la requête, chaque valeur en texte.
+        /// </summary>
+        protected static List<string> Lignes(string nomBase, string requete)
+        {
+            List<string> lignes = new List<string>();
+            using (MySqlConnection cnx = Connexion(nomBase))
+            using (MySqlDataReader reader = new MySqlCommand(requete, cnx).ExecuteReader())
+                while (reader.Read())
+                    lignes.Add(string.Join("|", Enumerable.Range(0, reader.FieldCount).Select(i => Convert.ToString(reader.GetValue(i)))));
+            return lignes;
+        }
+
+        protected static string Log()
+        {
+            return File.Exists(logFile.fichierLog) ? File.ReadAllText(logFile.fichierLog) : "";
+        }
+
+        /// <summary>
+        /// La fenêtre principale comme au démarrage du programme : constructeur puis minuterie de démarrage.
+        /// </summary>
+        protected static SyncMainPanel Demarre(string commande = "", string script = "")
+        {
+            SyncMainPanel fenetre = new SyncMainPanel(commande, script);
+            Appelle(fenetre, "timerDemarrage_Tick", null, EventArgs.Empty);
+            return fenetre;
+        }
+
+        protected static object Appelle(object objet, string methode, params object[] arguments)
+        {
+            return objet.GetType().GetMethod(methode, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).Invoke(objet, arguments);
+        }
+
+        protected static T Champ<T>(object objet, string nom)
+        {
+            return (T)objet.GetType().GetField(nom, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).GetValue(objet);
+        }
+
+        /// <summary>
+        /// Visibilité voulue du contrôle, que la fenêtre soit affichée ou dans la zone de notification (champ de Mono).
+        /// </summary>
+        protected static bool Visible(Control controle)
+        {
+            return (bool)typeof(Control).GetField("is_visible", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(controle);
+        }
+
+        protected static List<string> Journal(SyncMainPanel fenetre)
+        {
+            return Champ<ListBox>(fenetre, "lstJournal").Items.Cast<string>().ToList();
+        }
+    }
+}
