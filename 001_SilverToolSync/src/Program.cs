@@ -13,7 +13,9 @@ namespace SilverToolSync
         {
             Application.EnableVisualStyles();
             Application.SetCompatibleTextRenderingDefault(false);
-            Application.Run(new SyncMainPanel(args.Length > 0 ? args[0] : "", args.Length > 1 ? args[1] : ""));
+            SyncMainPanel fenetre = new SyncMainPanel(args.Length > 0 ? args[0] : "", args.Length > 1 ? args[1] : "");
+            Application.ThreadExit += (sender, e) => fenetre.LibereIconeNotification();
+            Application.Run(fenetre);
         }
     }
 }

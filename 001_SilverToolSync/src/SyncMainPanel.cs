@@ -21,7 +21,7 @@ using Timer = System.Windows.Forms.Timer;
 
 namespace SilverToolSync
 {
-	public class SyncMainPanel : Form
+	public partial class SyncMainPanel : Form
 	{
 		public SilverSyncStructureApplication structureApplication;
 

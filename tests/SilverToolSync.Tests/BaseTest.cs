@@ -15,12 +15,13 @@ namespace SilverToolSync.Tests
     /// <summary>
     /// Chaque test part de deux bases neuves (serveur et poste) chargées du schéma, et d'un fichier de paramètres qui les vise.
     /// </summary>
-    public abstract class BaseTest
+    public abstract class BaseTest : IDisposable
     {
         protected const string Serveur = "silvertool_test_serveur";
         protected const string Poste = "silvertool_test_poste";
         protected readonly string dirSilvertool = Path.Combine(Path.GetTempPath(), "silvertool-test-poste");
         protected readonly Dictionary<string, string> ini;
+        private readonly List<SyncMainPanel> fenetres = new List<SyncMainPanel>();
 
         protected BaseTest()
         {
@@ -85,11 +86,46 @@ namespace SilverToolSync.Tests
         /// <summary>
         /// La fenêtre principale comme au démarrage du programme : constructeur puis minuterie de démarrage.
         /// </summary>
-        protected static SyncMainPanel Demarre(string commande = "", string script = "")
+        protected SyncMainPanel Demarre(string commande = "", string script = "")
         {
             SyncMainPanel fenetre = new SyncMainPanel(commande, script);
+            fenetres.Add(fenetre);
             Appelle(fenetre, "timerDemarrage_Tick", null, EventArgs.Empty);
             return fenetre;
+        }
+
+        public void Dispose()
+        {
+            foreach (SyncMainPanel fenetre in fenetres)
+            {
+                fenetre.LibereIconeNotification();
+                fenetre.Dispose();
+            }
+        }
+
+        /// <summary>
+        /// Un script d'une instruction pour POSTE1; colonnes et valeurs complètent l'instruction.
+        /// </summary>
+        protected static void Script(string nomScript, string nomTable, int typeSynchro, string colonnes = "", string valeurs = "")
+        {
+            Sql(Serveur, "INSERT INTO sys_synchro_scripts_names (SYS_NOM_SCRIPT) VALUES ('" + nomScript + "');"
+                + " INSERT INTO sys_synchro_scripts_instructions (PID_SYS_SYNCHRO_SCRIPTS_NAMES, SYS_NOM_TABLE, SYS_TYPE_SYNCHRO" + colonnes + ")"
+                + " VALUES (LAST_INSERT_ID(), '" + nomTable + "', " + typeSynchro + valeurs + ");"
+                + " INSERT INTO sys_synchro_parametres_details (PID_SYS_SYNCHRO_PARAMETRES, SYS_NOM_SCRIPT) VALUES (1, '" + nomScript + "')");
+        }
+
+        /// <summary>
+        /// Un client modifié à la date donnée ("yyyy-MM-dd HH:mm:ss").
+        /// </summary>
+        protected static void Client(string nomBase, string id, string nom, string telephone, string dateModification)
+        {
+            Sql(nomBase, "REPLACE INTO clients (ID_CLIENTS, NOM, VILLE, TELEPHONE, SYS_DATE_MODIFICATION, SYS_HEURE_MODIFICATION) VALUES ('"
+                + id + "', '" + nom + "', 'Paris', '" + telephone + "', DATE('" + dateModification + "'), TIME('" + dateModification + "'))");
+        }
+
+        protected static List<string> Clients(string nomBase)
+        {
+            return Lignes(nomBase, "SELECT ID_CLIENTS, NOM, TELEPHONE FROM clients ORDER BY ID_CLIENTS");
         }
 
         protected static object Appelle(object objet, string methode, params object[] arguments)
