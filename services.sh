@@ -32,5 +32,5 @@ mkdir -p /tmp/silvertool-serveur /tmp/silvertool-poste $SILVERTOOL_FTP_DIR
 ouvert() { (echo > /dev/tcp/127.0.0.1/$1) 2>/dev/null; }
 ouvert 8081 || (php -d post_max_size=0 -d memory_limit=1G -S 127.0.0.1:8081 -t /tmp/silvertool-serveur stubs/silvertool-web/router.php >/tmp/silvertool-serveur-web.log 2>&1 &)
 ouvert 8082 || (php -d post_max_size=0 -d memory_limit=1G -S 127.0.0.1:8082 -t /tmp/silvertool-poste stubs/silvertool-web/router.php >/tmp/silvertool-poste-web.log 2>&1 &)
-ouvert 21 || (/usr/bin/python3 -m pyftpdlib -i 127.0.0.1 -p 21 -u '<ftp-user>' -P '<ftp-password>' -d $SILVERTOOL_FTP_DIR >/tmp/silvertool-ftp.log 2>&1 &)
+ouvert 21 || (/usr/bin/python3 stubs/ftp/ftp-serveur.py $SILVERTOOL_FTP_DIR >/tmp/silvertool-ftp.log 2>&1 &)
 for port in 8081 8082 21; do for i in $(seq 20); do ouvert $port && break; sleep 0.5; done; done

@@ -85,9 +85,15 @@ namespace SilverToolSync
                     // multi-character marker; StringSplitOptions.None keeps empty fields so
                     // positions stay aligned.
                     string[] listeDonnees = line.Split(stringSeparators, StringSplitOptions.None);
+                    MySqlCommand commandMaj = new MySqlCommand("REPLACE INTO " + syncTable.nomTable + " (`" + string.Join("`,`", syncTable.listeChamps.ConvertAll(c => c.nomChamp)) + "`) VALUES (@" + string.Join(",@", syncTable.listeChamps.ConvertAll(c => c.nomChamp)) + ")", mySqlPoste.connexion);
                     foreach (SilverSyncChamp champ in syncTable.listeChamps)
                     {
-
+                        commandMaj.Parameters.AddWithValue("@" + champ.nomChamp, listeDonnees[commandMaj.Parameters.Count]);
+                    }
+                    if (mySqlPoste.ExecRequeteDirecte(ref commandMaj, ref messagesLog, null) == -1)
+                    {
+                        stream.Close();
+                        return false;
                     }
                     Console.WriteLine(line);
                     logFile.AjouteLigne(line, false, null);
