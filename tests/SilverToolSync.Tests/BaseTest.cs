@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.IO.Compression;
 using System.Linq;
 using System.Reflection;
 using System.Windows.Forms;
@@ -19,7 +20,10 @@ namespace SilverToolSync.Tests
     {
         protected const string Serveur = "silvertool_test_serveur";
         protected const string Poste = "silvertool_test_poste";
-        protected readonly string dirSilvertool = Path.Combine(Path.GetTempPath(), "silvertool-test-poste");
+        /// <summary>
+        /// Dossier Silvertool du poste : la racine web de la page du poste lancée par services.sh.
+        /// </summary>
+        protected readonly string dirSilvertool = "/tmp/silvertool-poste";
         protected readonly Dictionary<string, string> ini;
         private readonly List<SyncMainPanel> fenetres = new List<SyncMainPanel>();
 
@@ -31,6 +35,7 @@ namespace SilverToolSync.Tests
                 using (MySqlConnection cnx = Connexion(nomBase))
                     new MySqlScript(cnx, File.ReadAllText(Path.Combine(Path.GetDirectoryName(typeof(BaseTest).Assembly.Location), "silvertool-sync.sql"))).Execute();
             }
+            Fichiers.PurgeFichiersEtSousRepertoires(dirSilvertool);
             ini = new Dictionary<string, string>
             {
                 { "codePoste", "POSTE1" }, { "dirSilvertool", dirSilvertool }, { "nomDossier", "demo" }, { "typeAccesWebservice", "0" },
@@ -76,6 +81,28 @@ namespace SilverToolSync.Tests
                 while (reader.Read())
                     lignes.Add(string.Join("|", Enumerable.Range(0, reader.FieldCount).Select(i => Convert.ToString(reader.GetValue(i)))));
             return lignes;
+        }
+
+        /// <summary>
+        /// Publie sur le serveur une archive faite des fichiers donnés (nom, contenu).
+        /// </summary>
+        protected static void PublieArchive(int typeArchive, string noSerie, params string[] fichiers)
+        {
+            using (MemoryStream zip = new MemoryStream())
+            {
+                using (ZipArchive archive = new ZipArchive(zip, ZipArchiveMode.Create))
+                    for (int i = 0; i < fichiers.Length; i += 2)
+                        using (StreamWriter ecrit = new StreamWriter(archive.CreateEntry(fichiers[i]).Open()))
+                            ecrit.Write(fichiers[i + 1]);
+                using (MySqlConnection cnx = Connexion(Serveur))
+                {
+                    MySqlCommand commande = new MySqlCommand("INSERT INTO sys_synchro_archives (SYS_TYPE_ARCHIVE, SYS_NO_SERIE, SYS_ARCHIVE) VALUES (@type, @noSerie, @archive)", cnx);
+                    commande.Parameters.AddWithValue("@type", typeArchive);
+                    commande.Parameters.AddWithValue("@noSerie", noSerie);
+                    commande.Parameters.AddWithValue("@archive", zip.ToArray());
+                    commande.ExecuteNonQuery();
+                }
+            }
         }
 
         protected static string Log()
