@@ -25,5 +25,14 @@ namespace SilverToolSync
             this.StartPosition = FormStartPosition.CenterScreen;
             this.Text = "Silvertool-Sync";
         }
+
+        /// <summary>
+        /// Sous Mono, Refresh ne fait que demander le dessin : il est fait ici, avant que l'appelant n'attende.
+        /// </summary>
+        public override void Refresh()
+        {
+            base.Refresh();
+            Application.DoEvents();
+        }
     }
 }

@@ -225,8 +225,7 @@ namespace SilverToolSync
             mySqlBdd mySqlPoste = new mySqlBdd(paramPoste);
             if (!mySqlPoste.OuvreConnexion(ref messagesLog, "POSTE"))
                 return;
-            if (listeTables.Count == 0)
-                ChargeListeTables(mySqlPoste, this, ref messagesLog);
+            ChargeListeTables(mySqlPoste, this, ref messagesLog);
 
             foreach (string table in listeTables)
             {
