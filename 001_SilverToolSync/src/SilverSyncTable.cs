@@ -470,7 +470,6 @@ namespace SilverToolSync
                     // The paging LIMIT is added after any LIMIT from the instructions, so a user
                     // filter containing LIMIT gives invalid SQL.
                     mySqlCommand.CommandText = requete + string.Format(" LIMIT {0}, {1}", noMin, noMax);
-                    mySqlCommand.Prepare();
 
                     // The offset moves before the read so a failed or empty page does not repeat.
                     noMin = noMin + noMax;
@@ -585,7 +584,10 @@ namespace SilverToolSync
                             // The identifier is bound last and fills the WHERE of the
                             // priority-field UPDATE.
                             this.InitValuesCommand(commandMajChampsPrioritaires, this.nomIdTable, listeChampsPrioritaires_MajEnregSource[i].valeurIdTable, extractionDepuisServeurOk, ref indice, "varchar");
-                            commandMajChampsPrioritaires.Prepare();
+                            // Prepared once: each Prepare() leaves a statement open on the server until the
+                            // connection closes.
+                            if (!commandMajChampsPrioritaires.IsPrepared)
+                                commandMajChampsPrioritaires.Prepare();
                             if (connexionSiteExtrait.ExecRequeteDirecte(ref commandMajChampsPrioritaires, ref messagesLog, null) == -1)
                             {
                                 mySqlCommand.Dispose();
@@ -761,7 +763,8 @@ namespace SilverToolSync
                     // The WHERE parameter is named "<ID>2" so it does not clash with the
                     // identifier's own parameter.
                     this.InitValuesCommand(commandUpdate, this.nomIdTable + "2", valeurIdTable, extractionDepuisServeurOk, ref indice, "varchar");
-                    commandUpdate.Prepare();
+                    if (!commandUpdate.IsPrepared)
+                        commandUpdate.Prepare();
                     if (connexionSiteMisAJour.ExecRequeteDirecte(ref commandUpdate, ref messagesLog, null) == -1)
                     {
                         return false; // Erreur update
@@ -859,7 +862,6 @@ namespace SilverToolSync
             // Slots beyond the count keep values from earlier records but are not in the
             // statement.
             commandInsert.CommandText = "INSERT INTO " + this.nomTable + " (" + champsQueryInsert + ") VALUES" + valeursToInsert;
-            commandInsert.Prepare();
             if (connexionSiteMisAJour.ExecRequeteDirecte(ref commandInsert, ref messagesLog, null) == -1)
             {
                 return false; // Erreur insertion

@@ -64,10 +64,18 @@ namespace SilverToolSync.Tests
             return cnx;
         }
 
-        protected static void Sql(string nomBase, string requete)
+        /// <summary>
+        /// Exécute la requête, les valeurs données en paramètres @p0, @p1...
+        /// </summary>
+        protected static void Sql(string nomBase, string requete, params object[] valeurs)
         {
             using (MySqlConnection cnx = Connexion(nomBase))
-                new MySqlCommand(requete, cnx).ExecuteNonQuery();
+            {
+                MySqlCommand commande = new MySqlCommand(requete, cnx);
+                for (int i = 0; i < valeurs.Length; i++)
+                    commande.Parameters.AddWithValue("@p" + i, valeurs[i]);
+                commande.ExecuteNonQuery();
+            }
         }
 
         /// <summary>
@@ -131,14 +139,15 @@ namespace SilverToolSync.Tests
         }
 
         /// <summary>
-        /// Un script d'une instruction pour POSTE1; colonnes et valeurs complètent l'instruction.
+        /// Un script d'une instruction pour POSTE1; colonnes (", COLONNE...") et leurs valeurs complètent l'instruction.
         /// </summary>
-        protected static void Script(string nomScript, string nomTable, int typeSynchro, string colonnes = "", string valeurs = "")
+        protected static void Script(string nomScript, string nomTable, int typeSynchro, string colonnes = "", params object[] valeurs)
         {
-            Sql(Serveur, "INSERT INTO sys_synchro_scripts_names (SYS_NOM_SCRIPT) VALUES ('" + nomScript + "');"
+            Sql(Serveur, "INSERT INTO sys_synchro_scripts_names (SYS_NOM_SCRIPT) VALUES (@p0);"
                 + " INSERT INTO sys_synchro_scripts_instructions (PID_SYS_SYNCHRO_SCRIPTS_NAMES, SYS_NOM_TABLE, SYS_TYPE_SYNCHRO" + colonnes + ")"
-                + " VALUES (LAST_INSERT_ID(), '" + nomTable + "', " + typeSynchro + valeurs + ");"
-                + " INSERT INTO sys_synchro_parametres_details (PID_SYS_SYNCHRO_PARAMETRES, SYS_NOM_SCRIPT) VALUES (1, '" + nomScript + "')");
+                + " VALUES (LAST_INSERT_ID(), @p1, @p2" + string.Concat(valeurs.Select((valeur, i) => ", @p" + (i + 3))) + ");"
+                + " INSERT INTO sys_synchro_parametres_details (PID_SYS_SYNCHRO_PARAMETRES, SYS_NOM_SCRIPT) VALUES (1, @p0)",
+                new object[] { nomScript, nomTable, typeSynchro }.Concat(valeurs).ToArray());
         }
 
         /// <summary>
@@ -146,8 +155,8 @@ namespace SilverToolSync.Tests
         /// </summary>
         protected static void Client(string nomBase, string id, string nom, string telephone, string dateModification)
         {
-            Sql(nomBase, "REPLACE INTO clients (ID_CLIENTS, NOM, VILLE, TELEPHONE, SYS_DATE_MODIFICATION, SYS_HEURE_MODIFICATION) VALUES ('"
-                + id + "', '" + nom + "', 'Paris', '" + telephone + "', DATE('" + dateModification + "'), TIME('" + dateModification + "'))");
+            Sql(nomBase, "REPLACE INTO clients (ID_CLIENTS, NOM, VILLE, TELEPHONE, SYS_DATE_MODIFICATION, SYS_HEURE_MODIFICATION)"
+                + " VALUES (@p0, @p1, 'Paris', @p2, DATE(@p3), TIME(@p3))", id, nom, telephone, dateModification);
         }
 
         protected static List<string> Clients(string nomBase)

@@ -32,6 +32,27 @@ namespace SilverToolSync.Tests
         }
 
         [Fact]
+        public void CentainesDeModifications_SansAccumulerLesInstructionsPreparees()
+        {
+            int maxInstructions = int.Parse(Lignes("", "SELECT @@GLOBAL.max_prepared_stmt_count")[0]);
+            foreach (string nomBase in new[] { Serveur, Poste })
+                Sql(nomBase, "INSERT INTO produits (ID_PRODUITS, STOCK, SYS_DATE_MODIFICATION, SYS_HEURE_MODIFICATION) SELECT seq, 1, '2026-01-01', '10:00:00' FROM seq_1_to_300");
+            Sql(Serveur, "UPDATE produits SET STOCK = 2, SYS_DATE_MODIFICATION = '2026-01-02'");
+            Sql("", "SET GLOBAL max_prepared_stmt_count = 100");
+            try
+            {
+                Demarre().ExecuteScript("CLIENTS_PRODUITS");
+            }
+            finally
+            {
+                Sql("", "SET GLOBAL max_prepared_stmt_count = @p0", maxInstructions);
+            }
+
+            Assert.Equal(new[] { "SUCCES" }, Lignes(Serveur, "SELECT SYS_STATUT FROM sys_synchro_journal"));
+            Assert.Equal(new[] { "300|2" }, Lignes(Poste, "SELECT COUNT(*), MIN(STOCK) FROM produits"));
+        }
+
+        [Fact]
         public void Type2_DuServeurVersLePoste_SeulementCeQuiAChangeDepuisLaDerniereSynchro()
         {
             Script("S2", "clients", 2);
@@ -75,7 +96,7 @@ namespace SilverToolSync.Tests
         [Fact]
         public void Type6_RequeteSqlExecuteeSurLePoste()
         {
-            Script("S6", "produits", 6, ", SYS_REQUETE_EXTRACTION_FROM", ", 'UPDATE produits SET STOCK = 0'");
+            Script("S6", "produits", 6, ", SYS_REQUETE_EXTRACTION_FROM", "UPDATE produits SET STOCK = 0");
             Sql(Poste, "INSERT INTO produits (ID_PRODUITS, STOCK) VALUES ('P1', 10)");
             Sql(Serveur, "INSERT INTO produits (ID_PRODUITS, STOCK) VALUES ('P1', 10)");
 
@@ -88,8 +109,8 @@ namespace SilverToolSync.Tests
         [Fact]
         public void ToutesLesTables_NomPartielEtTablesExclues()
         {
-            Script("ETOILE", "*", 2, ", SYS_NOM_TABLE_PARTIEL, SYS_LISTE_TABLES_EXCLUES", ", 'pro', 'clients'");
-            Script("ETOILE_EXCLUE", "*", 2, ", SYS_LISTE_TABLES_EXCLUES", ", 'produits'");
+            Script("ETOILE", "*", 2, ", SYS_NOM_TABLE_PARTIEL, SYS_LISTE_TABLES_EXCLUES", "pro", "clients");
+            Script("ETOILE_EXCLUE", "*", 2, ", SYS_LISTE_TABLES_EXCLUES", "produits");
             Client(Serveur, "C1", "Serveur", "01", "2026-01-01 10:00:00");
             Sql(Serveur, "INSERT INTO produits (ID_PRODUITS, SYS_DATE_MODIFICATION, SYS_HEURE_MODIFICATION) VALUES ('P1', '2026-01-01', '10:00:00')");
 

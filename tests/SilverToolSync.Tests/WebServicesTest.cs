@@ -26,7 +26,7 @@ namespace SilverToolSync.Tests
                 + " INSERT INTO sys_synchro_scripts_instructions (PID_SYS_SYNCHRO_SCRIPTS_NAMES, SYS_NOM_TABLE, SYS_TYPE_SYNCHRO, SYS_CHAMPS_PRIORITAIRES_POSTE) VALUES"
                 + " (9, 'clients', 1, 'clients.TELEPHONE'), (9, 'produits', 2, ''), (9, 'clients', 3, ''), (9, 'produits', 4, '')");
             Client(Serveur, "C1", "Dupont & Fils 100%", "01", "2026-01-02 10:00:00");
-            Client(Poste, "C2", "L''Atelier", "02", "2026-01-02 10:00:00");
+            Client(Poste, "C2", "L'Atelier", "02", "2026-01-02 10:00:00");
             Client(Poste, "C3", "Nom-ancien", "03-poste", "2026-01-01 10:00:00");
             Client(Serveur, "C3", "Nom-serveur", "03-serveur", "2026-01-02 10:00:00");
             Sql(Serveur, "INSERT INTO produits (ID_PRODUITS, LIBELLE, SYS_DATE_MODIFICATION, SYS_HEURE_MODIFICATION) VALUES ('P1', 'Stylo 50% #1 | bleu', '2026-01-01', '10:00:00')");
