@@ -1773,6 +1773,8 @@ namespace SilverToolSync
 
 						if (this.dateDerniereSynchroAuto.AddSeconds(frequenceScriptAuto) < dateCourant)//5 secs minimum en ligne de commande
 							ExecuteScript(ligCmdNomScriptAExecuter);
+						else
+							TimerSynchroAutomatique.Enabled = true;//pas encore l'heure : attente du prochain tick
 					}
 				}
 			}

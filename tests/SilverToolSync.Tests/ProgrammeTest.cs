@@ -126,9 +126,13 @@ namespace SilverToolSync.Tests
             Script("PREMIER", "produits", 2);
             ScriptAutomatique();
             SyncMainPanel fenetre = Demarre("-A");
-            fenetre.dateDerniereSynchroAuto = DateTime.Now.AddSeconds(-61);
 
+            // Premier tick avant l'échéance, puis le suivant une fois la fréquence écoulée, si la minuterie tourne encore.
             Appelle(fenetre, "TimerDeclenchementSynchro_Tick", null, EventArgs.Empty);
+            Assert.Equal(0, NbExecutions());
+            fenetre.dateDerniereSynchroAuto = DateTime.Now.AddSeconds(-61);
+            if (fenetre.TimerSynchroAutomatique.Enabled)
+                Appelle(fenetre, "TimerDeclenchementSynchro_Tick", null, EventArgs.Empty);
 
             Assert.Equal(new[] { "AUTO" }, Lignes(Serveur, "SELECT SYS_NOM_SCRIPT FROM sys_synchro_journal"));
         }
