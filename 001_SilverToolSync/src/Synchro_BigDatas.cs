@@ -88,7 +88,11 @@ namespace SilverToolSync
                     MySqlCommand commandMaj = new MySqlCommand("REPLACE INTO " + syncTable.nomTable + " (`" + string.Join("`,`", syncTable.listeChamps.ConvertAll(c => c.nomChamp)) + "`) VALUES (@" + string.Join(",@", syncTable.listeChamps.ConvertAll(c => c.nomChamp)) + ")", mySqlPoste.connexion);
                     foreach (SilverSyncChamp champ in syncTable.listeChamps)
                     {
-                        commandMaj.Parameters.AddWithValue("@" + champ.nomChamp, listeDonnees[commandMaj.Parameters.Count]);
+                        // A NULL travels as \N; as in SilverSyncTable.InitValuesCommand from the server, the poste's
+                        // records carry no sync stamp.
+                        string valeur = listeDonnees[commandMaj.Parameters.Count];
+                        commandMaj.Parameters.AddWithValue("@" + champ.nomChamp, valeur == "\\N" || champ.nomChamp == "SYS_SYNCHRO_DATE_ENREG" ? (object)DBNull.Value
+                                                           : champ.nomChamp == "SYS_SYNCHRO_CODE_POSTE" ? "" : valeur);
                     }
                     if (mySqlPoste.ExecRequeteDirecte(ref commandMaj, ref messagesLog, null) == -1)
                     {

@@ -87,13 +87,13 @@ function webservice(array $p): string
             }
             return 'ok';
         case 'export-big-datas':
-            // The request's records, one a line with fields separated by SEP_ENREG, zipped for the FTP download.
+            // The request's records, one a line with fields separated by SEP_ENREG and NULL as \N, zipped for the FTP download.
             $lignes = $bdd->query($p['request'])->fetchAll(PDO::FETCH_NUM);
             $dossier = (getenv('SILVERTOOL_FTP_DIR') ?: sys_get_temp_dir() . '/silvertool-ftp') . '/silvertool-serveur/sources/webservices/' . $p['codePoste'];
             @mkdir($dossier, 0777, true);
             $zip = new ZipArchive();
             $zip->open($dossier . '/stream.zip', ZipArchive::CREATE | ZipArchive::OVERWRITE);
-            $zip->addFromString('stream.txt', implode('', array_map(fn($l) => implode(SEP_ENREG, $l) . "\r\n", $lignes)));
+            $zip->addFromString('stream.txt', implode('', array_map(fn($l) => implode(SEP_ENREG, array_map(fn($v) => $v ?? '\N', $l)) . "\r\n", $lignes)));
             $zip->close();
             return (string)count($lignes);
     }
