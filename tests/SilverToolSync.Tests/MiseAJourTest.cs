@@ -148,5 +148,24 @@ namespace SilverToolSync.Tests
             Process.Start("pkill", "-f " + script).WaitForExit();
             Directory.Delete(dossier, true);
         }
+
+        [Fact]
+        public void SyncUpgrader_FichierQuiNePeutEtreCopie_GardeDansInstall()
+        {
+            string dossier = InstallePrograme();
+            Directory.CreateDirectory(Path.Combine(dossier, "install"));
+            File.WriteAllText(Path.Combine(dossier, "install", "bloque.txt"), "nouveau");
+            // Le fichier à remplacer ne peut être écrit, comme un fichier verrouillé : un lien vers un dossier absent.
+            Process.Start("ln", "-s /silvertool-inexistant/bloque.txt " + Path.Combine(dossier, "bloque.txt")).WaitForExit();
+            string script = "SCRIPT_" + Guid.NewGuid().ToString("N");
+
+            Assert.True(Lance(dossier, "SyncUpgrader.exe", "\"-F " + script + "\"").WaitForExit(30000));
+
+            Assert.Equal("nouveau", File.ReadAllText(Path.Combine(dossier, "install", "bloque.txt")));
+            string log = Path.Combine(dossier, "Silvertool-sync.log");
+            Assert.True(Attend(() => File.Exists(log) && File.ReadAllText(log).Contains("Fichier de paramètres introuvable")));
+            Process.Start("pkill", "-f " + script).WaitForExit();
+            Directory.Delete(dossier, true);
+        }
     }
 }
