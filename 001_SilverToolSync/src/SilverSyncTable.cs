@@ -2,7 +2,9 @@ using MySql.Data.MySqlClient;
 using System;
 using System.Collections.Generic;
 using System.Data;
+using System.Globalization;
 using System.Linq;
+using System.Text.RegularExpressions;
 using System.Windows.Forms;
 
 namespace SilverToolSync
@@ -121,6 +123,15 @@ namespace SilverToolSync
         }
 
         /// <summary>
+        /// Position of the keyword as a whole word, whatever its case; -1 when absent.
+        /// </summary>
+        private static int PositionMotCle(string texte, string motCle)
+        {
+            Match mot = Regex.Match(texte, @"\b" + motCle + @"\b", RegexOptions.IgnoreCase);
+            return mot.Success ? mot.Index : -1;
+        }
+
+        /// <summary>
         /// Method ConstruitRequeteExtraction
         /// </summary>
         /// <param name="extractionDepuisServeurOk">indicator application of the direction of the synchronization 1. Server towards Poste = TRUE, 2. Poste towards Server = FALSE</param>
@@ -206,9 +217,9 @@ namespace SilverToolSync
                 this.instructions.requeteExtractionWHERE = this.instructions.requeteExtractionWHERE.Trim();
 
                 int x;
-                // The keyword search is plain text, so a column or string containing "LIMIT" is
-                // also cut at that point.
-                x = this.instructions.requeteExtractionWHERE.IndexOf("LIMIT", StringComparison.CurrentCultureIgnoreCase);
+                // Keywords are searched as whole words, so a column such as DATE_LIMITE is not
+                // cut.
+                x = PositionMotCle(this.instructions.requeteExtractionWHERE, "LIMIT");
                 if (x != -1)
                 {
                     requeteExtractionLIMIT = " " + this.instructions.requeteExtractionWHERE.Substring(x);
@@ -216,19 +227,19 @@ namespace SilverToolSync
                     // second call sees the WHERE without its trailing clauses.
                     this.instructions.requeteExtractionWHERE = this.instructions.requeteExtractionWHERE.Substring(0, x);
                 }
-                x = this.instructions.requeteExtractionWHERE.IndexOf("ORDER BY", StringComparison.CurrentCultureIgnoreCase);
+                x = PositionMotCle(this.instructions.requeteExtractionWHERE, "ORDER BY");
                 if (x != -1)
                 {
                     requeteExtractionORDERBY = " " + this.instructions.requeteExtractionWHERE.Substring(x);
                     this.instructions.requeteExtractionWHERE = this.instructions.requeteExtractionWHERE.Substring(0, x);
                 }
-                x = this.instructions.requeteExtractionWHERE.IndexOf("HAVING", StringComparison.CurrentCultureIgnoreCase);
+                x = PositionMotCle(this.instructions.requeteExtractionWHERE, "HAVING");
                 if (x != -1)
                 {
                     requeteExtractionHAVING = " " + this.instructions.requeteExtractionWHERE.Substring(x);
                     this.instructions.requeteExtractionWHERE = this.instructions.requeteExtractionWHERE.Substring(0, x);
                 }
-                x = this.instructions.requeteExtractionWHERE.IndexOf("GROUP BY", StringComparison.CurrentCultureIgnoreCase);
+                x = PositionMotCle(this.instructions.requeteExtractionWHERE, "GROUP BY");
                 if (x != -1)
                 {
                     requeteExtractionGROUPBY = " " + this.instructions.requeteExtractionWHERE.Substring(x);
@@ -467,9 +478,9 @@ namespace SilverToolSync
                 while (noMin < nbEnregTotal)
                 {
                     listeChampsPrioritaires_MajEnregSource.Clear();
-                    // The paging LIMIT is added after any LIMIT from the instructions, so a user
-                    // filter containing LIMIT gives invalid SQL.
-                    mySqlCommand.CommandText = requete + string.Format(" LIMIT {0}, {1}", noMin, noMax);
+                    // The paging LIMIT applies to the extraction's result, as the count does, so it
+                    // stays valid after a LIMIT from the instructions.
+                    mySqlCommand.CommandText = "SELECT * FROM (" + requete + ") AS REQ_PRINC" + string.Format(" LIMIT {0}, {1}", noMin, noMax);
 
                     // The offset moves before the read so a failed or empty page does not repeat.
                     noMin = noMin + noMax;
@@ -518,7 +529,7 @@ namespace SilverToolSync
 
                             // Is there a data entry to modify or insert?
                             if (!cancelReplaceOk && !onVideLaTable)
-                                this.TestFicheAModifierOk(commandSelect, readerSelectCible, ref metaCible, connexionSiteMisAJour, ref messagesLog, meta[noColDateModif].ToString(), meta[noColHeureModif].ToString(), valeurIdTable,
+                                this.TestFicheAModifierOk(commandSelect, readerSelectCible, ref metaCible, connexionSiteMisAJour, ref messagesLog, Convert.ToString(meta[noColDateModif], CultureInfo.InvariantCulture), meta[noColHeureModif].ToString(), valeurIdTable,
                                     cancelReplaceOk, onVideLaTable, ref ficheExisteOk, ref ficheUpdateOk, ref ficheModifieePostLastSynchro);
 
                             /* Modification of the existing or creation of a new record on the spot */
@@ -629,9 +640,9 @@ namespace SilverToolSync
                     // so which row keeps the mark is not fixed.
                     requete = "SELECT count(*) as nb, SYS_PID_TABLE_PRINCIPALE,ID_SYS_MULTI_USERS FROM " + nomTable;
                     requete += " WHERE UTILISATEUR_PRINCIPAL = 'X' GROUP BY SYS_PID_TABLE_PRINCIPALE HAVING nb > 1";
-                    // The result of this read is not checked; on failure the reader is still null
-                    // when used below.
-                    connexionSiteMisAJour.ExecRequeteLecture(ref mySqlCommand1bis, ref readerSelect1bis, requete, ref messagesLog);
+                    // On failure the error is already logged and the table's synchronisation fails.
+                    if (!connexionSiteMisAJour.ExecRequeteLecture(ref mySqlCommand1bis, ref readerSelect1bis, requete, ref messagesLog))
+                        return false;
                     mySqlCommand1bis.Dispose();
 
                     if (readerSelect1bis.HasRows)
@@ -660,10 +671,9 @@ namespace SilverToolSync
 
                 /* Calcul du traitemen */
                 DateTime maintenant2 = DateTime.Now;
-                // Minutes, seconds and milliseconds are shown apart from hours, so a run over an
-                // hour shows only the part past the whole hour.
+                // Whole minutes, hours included, then seconds and milliseconds.
                 TimeSpan diff = maintenant2.Subtract(maintenant1);
-                messagesLog.Add(string.Format("Durée du traitement : {0} m - {1} s - {2} ms", diff.Minutes, diff.Seconds, diff.Milliseconds));
+                messagesLog.Add(string.Format("Durée du traitement : {0} m - {1} s - {2} ms", Math.Floor(diff.TotalMinutes), diff.Seconds, diff.Milliseconds));
             }
             else
             {
@@ -894,14 +904,14 @@ namespace SilverToolSync
                     Application.DoEvents();
 
                     int tailleReelle = nbTotal - noDebut > this.maxTailleFlux ? this.maxTailleFlux : nbTotal - noDebut;
-                    // Each chunk is decoded as UTF-8 text and appended with CONCAT; a 2 500
-                    // 000-byte blob with a budget of 1 000 000 goes in chunks of 1 000 000, 1 000
-                    // 000 and 500 000.
-                    string valeurUpdate = System.Text.Encoding.UTF8.GetString(unChampLongBlob.contenuBlob.Skip(noDebut).Take(this.maxTailleFlux).ToArray());
+                    // Each chunk's bytes are written as a hexadecimal literal and appended with
+                    // CONCAT; a 2 500 000-byte blob with a budget of 1 000 000 goes in chunks of
+                    // 1 000 000, 1 000 000 and 500 000.
+                    string valeurUpdate = BitConverter.ToString(unChampLongBlob.contenuBlob.Skip(noDebut).Take(this.maxTailleFlux).ToArray()).Replace("-", "");
 
-                    // The field already holds the single space bound at insert or update, and
+                    // The field already holds the empty value bound at insert or update, and
                     // chunks are appended after it.
-                    commandInsert.CommandText = "UPDATE " + this.nomTable + " SET " + unChampLongBlob.nomChamp + "= CONCAT(" + unChampLongBlob.nomChamp + ",'" + MySqlHelper.EscapeString(valeurUpdate) + "') WHERE " + nomIdTable + " = '" + MySqlHelper.EscapeString(valeurIdTable ?? "") + "'";
+                    commandInsert.CommandText = "UPDATE " + this.nomTable + " SET " + unChampLongBlob.nomChamp + "= CONCAT(" + unChampLongBlob.nomChamp + ", 0x" + valeurUpdate + ") WHERE " + nomIdTable + " = '" + MySqlHelper.EscapeString(valeurIdTable ?? "") + "'";
 
                     if (connexionSiteMisAJour.ExecRequeteDirecte(ref commandInsert, ref messagesLog, null) == -1)
                         return false; // Erreur insertion
@@ -992,7 +1002,8 @@ namespace SilverToolSync
                 if (type == "char")
                 {
                     command.Parameters["@" + nomChamp + (indice != -1 ? "_" + Convert.ToString(indice) : "")].Value = objet.ToString();
-                    tailleEnregistrement += ((string)objet).Length;
+                    if (objet != DBNull.Value)
+                        tailleEnregistrement += ((string)objet).Length;
                 }
                 else if (type == "time")
                 {
@@ -1019,7 +1030,7 @@ namespace SilverToolSync
                         temp.nomChamp = nomChamp;
                         this.listeGestionTailleChampBlob.Add(temp);
 
-                        byte[] choix = new byte[1] { 0x20 };
+                        byte[] choix = new byte[0];
 
                         command.Parameters["@" + nomChamp + (indice != -1 ? "_" + Convert.ToString(indice) : "")].Value = choix;
                         // The deferred size is still counted, so this record closes the current
@@ -1053,22 +1064,26 @@ namespace SilverToolSync
                 else if (type == "float")
                 {
                     command.Parameters["@" + nomChamp + (indice != -1 ? "_" + Convert.ToString(indice) : "")].Value = objet;
-                    tailleEnregistrement += ((float)objet).ToString().Length;
+                    if (objet != DBNull.Value)
+                        tailleEnregistrement += ((float)objet).ToString().Length;
                 }
                 else if (type == "decimal")
                 {
                     command.Parameters["@" + nomChamp + (indice != -1 ? "_" + Convert.ToString(indice) : "")].Value = objet;
-                    tailleEnregistrement += ((decimal)objet).ToString().Length;
+                    if (objet != DBNull.Value)
+                        tailleEnregistrement += ((decimal)objet).ToString().Length;
                 }
                 else if (type == "int")
                 {
                     command.Parameters["@" + nomChamp + (indice != -1 ? "_" + Convert.ToString(indice) : "")].Value = objet;
-                    tailleEnregistrement += ((int)objet).ToString().Length;
+                    if (objet != DBNull.Value)
+                        tailleEnregistrement += ((int)objet).ToString().Length;
                 }
                 else
                 {
                     command.Parameters["@" + nomChamp + (indice != -1 ? "_" + Convert.ToString(indice) : "")].Value = objet;
-                    tailleEnregistrement += ((string)objet).Length;
+                    if (objet != DBNull.Value)
+                        tailleEnregistrement += ((string)objet).Length;
                 }
             }
         }
@@ -1214,8 +1229,7 @@ namespace SilverToolSync
             DateTime heureModif;
             if (!string.IsNullOrEmpty(valeurDateModif))
             {
-                // The date is read from a fixed MM/DD/YYYY text layout; another culture's layout
-                // gives wrong or failing parsing.
+                // The date is read from the invariant MM/DD/YYYY text layout given by the caller.
                 int montPHP = int.Parse(valeurDateModif.Substring(0, 2));
                 int dayPHP = int.Parse(valeurDateModif.Substring(3, 2));
                 int yearPHP = int.Parse(valeurDateModif.Substring(6, 4));
@@ -1248,7 +1262,7 @@ namespace SilverToolSync
                 readerSelect.Read();
                 readerSelect.GetValues(metaCible);
 
-                string temp = metaCible[0].ToString();
+                string temp = Convert.ToString(metaCible[0], CultureInfo.InvariantCulture);
                 if (!string.IsNullOrEmpty(temp))
                 {
                     int montPHP = int.Parse(temp.Substring(0, 2));

@@ -1,4 +1,7 @@
 using System;
+using System.Globalization;
+using System.Linq;
+using System.Threading;
 using System.Windows.Forms;
 using Xunit;
 
@@ -50,6 +53,94 @@ namespace SilverToolSync.Tests
 
             Assert.Equal(new[] { "SUCCES" }, Lignes(Serveur, "SELECT SYS_STATUT FROM sys_synchro_journal"));
             Assert.Equal(new[] { "300|2" }, Lignes(Poste, "SELECT COUNT(*), MIN(STOCK) FROM produits"));
+        }
+
+        [Fact]
+        public void CultureFrancaise_DatesDesDeuxCotesLuesSansInverserJourEtMois()
+        {
+            Client(Serveur, "C1", "Serveur-recent", "01", "2026-01-13 10:00:00");
+            Client(Poste, "C1", "Poste-ancien", "01", "2026-01-12 10:00:00");
+            CultureInfo culture = Thread.CurrentThread.CurrentCulture;
+            Thread.CurrentThread.CurrentCulture = new CultureInfo("fr-FR");
+            try
+            {
+                Demarre().ExecuteScript("CLIENTS_PRODUITS");
+            }
+            finally
+            {
+                Thread.CurrentThread.CurrentCulture = culture;
+            }
+
+            Assert.Equal(new[] { "SUCCES" }, Lignes(Serveur, "SELECT SYS_STATUT FROM sys_synchro_journal"));
+            Assert.Equal(new[] { "C1|Serveur-recent|01" }, Clients(Poste));
+        }
+
+        [Fact]
+        public void Type2_ValeursNullDUnTexteEtDUnEntier_CopieesTellesQuelles()
+        {
+            foreach (string nomBase in new[] { Serveur, Poste })
+                Sql(nomBase, "ALTER TABLE produits MODIFY LIBELLE varchar(100) NULL, MODIFY STOCK int NULL");
+            Sql(Serveur, "INSERT INTO produits (ID_PRODUITS, LIBELLE, STOCK, SYS_DATE_MODIFICATION, SYS_HEURE_MODIFICATION) VALUES ('P1', NULL, NULL, '2026-01-01', '10:00:00')");
+
+            Demarre().ExecuteScript("CLIENTS_PRODUITS");
+
+            Assert.Equal(new[] { "SUCCES" }, Lignes(Serveur, "SELECT SYS_STATUT FROM sys_synchro_journal"));
+            Assert.Equal(new[] { "P1|1|1" }, Lignes(Poste, "SELECT ID_PRODUITS, LIBELLE IS NULL, STOCK IS NULL FROM produits"));
+        }
+
+        [Fact]
+        public void Longblob_PlusGrandQueLeFluxMaximum_EnvoyeParBlocsOctetPourOctet()
+        {
+            foreach (string nomBase in new[] { Serveur, Poste })
+                Sql(nomBase, "CREATE TABLE documents (ID_DOCUMENTS varchar(20) NOT NULL PRIMARY KEY, CONTENU longblob NULL, SYS_DATE_MODIFICATION date NULL,"
+                    + " SYS_HEURE_MODIFICATION time NULL, SYS_SYNCHRO_DATE_ENREG datetime NULL, SYS_SYNCHRO_CODE_POSTE varchar(50) NOT NULL DEFAULT '')");
+            byte[] image = Enumerable.Range(0, 250).Select(i => (byte)i).ToArray();
+            Sql(Serveur, "INSERT INTO documents (ID_DOCUMENTS, CONTENU, SYS_DATE_MODIFICATION, SYS_HEURE_MODIFICATION) VALUES ('D1', @p0, '2026-01-02', '10:00:00'), ('D2', @p0, '2026-01-02', '10:00:00')", image);
+            Sql(Poste, "INSERT INTO documents (ID_DOCUMENTS, CONTENU, SYS_DATE_MODIFICATION, SYS_HEURE_MODIFICATION) VALUES ('D2', 'ancien', '2026-01-01', '10:00:00')");
+            Script("DOCUMENTS", "documents", 2);
+            ini["maxTailleFluxServeurPoste"] = "100";
+            EcritIni();
+
+            Demarre().ExecuteScript("DOCUMENTS");
+
+            string hexa = BitConverter.ToString(image).Replace("-", "");
+            Assert.Equal(new[] { "D1|" + hexa, "D2|" + hexa }, Lignes(Poste, "SELECT ID_DOCUMENTS, HEX(CONTENU) FROM documents ORDER BY ID_DOCUMENTS"));
+        }
+
+        [Fact]
+        public void RequeteDExtractionAvecLimit_LaPaginationSAjouteSansErreur()
+        {
+            Script("LIMITE", "produits", 2, ", SYS_REQUETE_EXTRACTION_WHERE", "ID_PRODUITS <> 'P9' ORDER BY ID_PRODUITS LIMIT 2");
+            Sql(Serveur, "INSERT INTO produits (ID_PRODUITS, SYS_DATE_MODIFICATION, SYS_HEURE_MODIFICATION) VALUES ('P1', '2026-01-01', '10:00:00'), ('P2', '2026-01-01', '10:00:00'), ('P3', '2026-01-01', '10:00:00')");
+
+            Demarre().ExecuteScript("LIMITE");
+
+            Assert.Equal(new[] { "SUCCES" }, Lignes(Serveur, "SELECT SYS_STATUT FROM sys_synchro_journal"));
+            Assert.Equal(new[] { "P1", "P2" }, Lignes(Poste, "SELECT ID_PRODUITS FROM produits ORDER BY ID_PRODUITS"));
+        }
+
+        [Fact]
+        public void SysMultiUsers_RegroupementRefuseParLeServeur_EchecAuJournal()
+        {
+            foreach (string nomBase in new[] { Serveur, Poste })
+                Sql(nomBase, "CREATE TABLE sys_multi_users (ID_SYS_MULTI_USERS varchar(20) NOT NULL PRIMARY KEY, SYS_PID_TABLE_PRINCIPALE varchar(20) NOT NULL DEFAULT '',"
+                    + " UTILISATEUR_PRINCIPAL varchar(1) NOT NULL DEFAULT '', SYS_DATE_MODIFICATION date NULL, SYS_HEURE_MODIFICATION time NULL,"
+                    + " SYS_SYNCHRO_DATE_ENREG datetime NULL, SYS_SYNCHRO_CODE_POSTE varchar(50) NOT NULL DEFAULT '')");
+            Sql(Poste, "INSERT INTO sys_multi_users (ID_SYS_MULTI_USERS, SYS_PID_TABLE_PRINCIPALE, UTILISATEUR_PRINCIPAL) VALUES ('U1', 'C1', 'X'), ('U2', 'C1', 'X')");
+            Script("UTILISATEURS", "sys_multi_users", 3);
+            string modeSql = Lignes("", "SELECT @@GLOBAL.sql_mode")[0];
+            Sql("", "SET GLOBAL sql_mode = CONCAT(@p0, ',ONLY_FULL_GROUP_BY')", modeSql);
+            try
+            {
+                Demarre().ExecuteScript("UTILISATEURS");
+            }
+            finally
+            {
+                Sql("", "SET GLOBAL sql_mode = @p0", modeSql);
+            }
+
+            Assert.StartsWith("ECHEC", Lignes(Serveur, "SELECT SYS_STATUT FROM sys_synchro_journal")[0]);
+            Assert.Contains("ERREUR NUMERO 1055", Log());
         }
 
         [Fact]
