@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Net;
 using System.Windows.Forms;
 using MySql.Data.MySqlClient;
 
@@ -195,7 +196,7 @@ namespace SilverToolSync
 
             string parametres = "request=" + requete;
             for (int i = 0; i < valeurs.Length; i++)
-                parametres += "&p" + i + "=" + Texte(valeurs[i]);
+                parametres += "&p" + i + "=" + WebUtility.UrlEncode(Texte(valeurs[i]));
             string datas = "";
             if (!applExterne.GetWebServiceDatas(paramServeur, urlWebserviceServeur, parametres, "export-datas", ref messagesLog, true, ref datas))
                 return false;

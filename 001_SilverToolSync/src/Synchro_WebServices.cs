@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Net;
 using System.Windows.Forms;
 
 namespace SilverToolSync
@@ -136,7 +137,7 @@ namespace SilverToolSync
                     string  extraParamRequest = String.Format("&offset={0}&nbEnregExtraits={1}", indiceDebut, nbEnregistrements);
                     string  sufixeRequete = String.Format(" LIMIT {0}, {1}", indiceDebut, longueurPaquet);
                     // récupérer le paquet  
-                    String  uri = paramExportBaseUri + extraParamRequest + "&request=" + requetePourExtraction + sufixeRequete;
+                    String  uri = paramExportBaseUri + extraParamRequest + "&request=SELECT * FROM (" + requetePourExtraction + ") AS REQ_PRINC" + sufixeRequete;
                     if (applExterne.GetWebServiceDatas(extractionDepuisServeurOk ? structureApplication.paramServeur : structureApplication.paramPoste,
                                                             uriSource,
                                                             uri,
@@ -186,8 +187,8 @@ namespace SilverToolSync
                             if (indice > nbEnregASimporter)
                                 break;
                         }
-                        // Intégrer les données
-                        if (ImportData(     leRetour,
+                        // Intégrer les données, si tous les paquets ont été récupérés
+                        if (bOk == false || ImportData(     leRetour,
                                             tailleMaxiRequestPost,
                                             extractionDepuisServeurOk,
                                             structureApplication,
@@ -222,7 +223,8 @@ namespace SilverToolSync
                         break;
                     }
                     indiceDebut += nbEnregExtraits;
-                    if (indiceDebut > nbEnregistrements)
+                    // aucun enregistrement extrait (enregistrements supprimés depuis le comptage) : fin de la boucle
+                    if (indiceDebut > nbEnregistrements || nbEnregExtraits <= 0)
                         break;
                     if (bOk == false)
                         break;
@@ -234,7 +236,7 @@ namespace SilverToolSync
                 messagesLog.Add(String.Format("Nombre enregistrements non traités : {0} (enregistrement cible identique ou plus récent)", nbEnregistrementsIgnores.ToString("#,##0")));
                 DateTime    finTraitement = DateTime.Now;
                 TimeSpan    duree = finTraitement.Subtract(debutTraitement);
-                messagesLog.Add(String.Format("Durée du traitement : {0} m - {1} s - {2} ms", duree.Minutes, duree.Seconds, duree.Milliseconds));
+                messagesLog.Add(String.Format("Durée du traitement : {0} m - {1} s - {2} ms", Math.Floor(duree.TotalMinutes), duree.Seconds, duree.Milliseconds));
             }
             else
             {
@@ -402,13 +404,13 @@ namespace SilverToolSync
             int     i = 1;
             int     pos = 0;
             if (longueur <= longueurMaxi)
-                req = "&datas1=" + data;
+                req = "&datas1=" + WebUtility.UrlEncode(data);
             else
             {
                 // boucler pour stocker bout par bout
                 while (true)
                 {
-                    req = req + "&datas" + i.ToString() + "=" + data.Substring(pos, longueurMaxi);
+                    req = req + "&datas" + i.ToString() + "=" + WebUtility.UrlEncode(data.Substring(pos, longueurMaxi));
                     pos += longueurMaxi;
                     if (pos >= longueur)
                         break;

@@ -54,10 +54,10 @@ function webservice(array $p): string
             return (string)$bdd->query('SELECT COUNT(*) FROM (' . $p['request'] . ') AS REQ_PRINC')->fetchColumn();
         case 'export-datas':
             if (!isset($p['fields'])) {
-                // Any request, values in @p0, @p1...: its rows, or nothing.
+                // Any request, values in @p0, @p1... (URL-encoded, as the records' text): its rows, or nothing.
                 $parametres = [];
                 foreach ($p as $cle => $valeur)
-                    if (preg_match('/^p\d+$/', $cle)) $parametres[$cle] = $valeur;
+                    if (preg_match('/^p\d+$/', $cle)) $parametres[$cle] = urldecode($valeur);
                 $requete = $bdd->prepare(preg_replace('/@(p\d+)\b/', ':$1', $p['request']));
                 $requete->execute($parametres);
                 return $requete->columnCount() > 0 ? enregistrements($requete->fetchAll(PDO::FETCH_NUM)) : '';
@@ -105,10 +105,11 @@ function enregistrements(array $lignes): string
     return implode(SEP_ENREG, array_map(fn($l) => implode(SEP_CHAMP, array_map(fn($v) => $v ?? '', $l)), $lignes));
 }
 
+// The records' text comes URL-encoded in datas1, datas2..., so that no value can cut the request's parameters.
 function datas(array $p): string
 {
     $datas = '';
-    for ($i = 1; isset($p['datas' . $i]); $i++) $datas .= $p['datas' . $i];
+    for ($i = 1; isset($p['datas' . $i]); $i++) $datas .= urldecode($p['datas' . $i]);
     return $datas;
 }
 

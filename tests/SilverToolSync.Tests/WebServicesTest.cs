@@ -23,10 +23,11 @@ namespace SilverToolSync.Tests
         {
             Sql(Serveur, "INSERT INTO sys_synchro_scripts_names (ID_SYS_SYNCHRO_SCRIPTS_NAMES, SYS_NOM_SCRIPT) VALUES (9, 'WS');"
                 + " INSERT INTO sys_synchro_parametres_details (PID_SYS_SYNCHRO_PARAMETRES, SYS_NOM_SCRIPT) VALUES (1, 'WS');"
-                + " INSERT INTO sys_synchro_scripts_instructions (PID_SYS_SYNCHRO_SCRIPTS_NAMES, SYS_NOM_TABLE, SYS_TYPE_SYNCHRO, SYS_CHAMPS_PRIORITAIRES_POSTE) VALUES"
-                + " (9, 'clients', 1, 'clients.TELEPHONE'), (9, 'produits', 2, ''), (9, 'clients', 3, ''), (9, 'produits', 4, '')");
+                + " INSERT INTO sys_synchro_scripts_instructions (PID_SYS_SYNCHRO_SCRIPTS_NAMES, SYS_NOM_TABLE, SYS_TYPE_SYNCHRO, SYS_CHAMPS_PRIORITAIRES_POSTE, SYS_REQUETE_EXTRACTION_WHERE) VALUES"
+                + " (9, 'clients', 1, 'clients.TELEPHONE', ''), (9, 'produits', 2, '', 'ID_PRODUITS LIKE ''P%'' LIMIT 10'), (9, 'clients', 3, '', ''), (9, 'produits', 4, '', '')");
             Client(Serveur, "C1", "Dupont & Fils 100%", "01", "2026-01-02 10:00:00");
             Client(Poste, "C2", "L'Atelier", "02", "2026-01-02 10:00:00");
+            Client(Poste, "C4", "Martin&Cie=SARL", "04", "2026-01-02 10:00:00");
             Client(Poste, "C3", "Nom-ancien", "03-poste", "2026-01-01 10:00:00");
             Client(Serveur, "C3", "Nom-serveur", "03-serveur", "2026-01-02 10:00:00");
             Sql(Serveur, "INSERT INTO produits (ID_PRODUITS, LIBELLE, SYS_DATE_MODIFICATION, SYS_HEURE_MODIFICATION) VALUES ('P1', 'Stylo 50% #1 | bleu', '2026-01-01', '10:00:00')");
@@ -37,7 +38,7 @@ namespace SilverToolSync.Tests
             Assert.Contains("WS", Champ<ComboBox>(fenetre, "cboScriptSelectionne").Items.Cast<string>());
             fenetre.ExecuteScript("WS");
 
-            string[] attendus = { "C1|Dupont & Fils 100%|01", "C2|L'Atelier|02", "C3|Nom-serveur|03-poste" };
+            string[] attendus = { "C1|Dupont & Fils 100%|01", "C2|L'Atelier|02", "C3|Nom-serveur|03-poste", "C4|Martin&Cie=SARL|04" };
             Assert.Equal(attendus, Clients(Poste));
             Assert.Equal(attendus, Clients(Serveur));
             Assert.Equal(new[] { "P1|Stylo 50% #1 | bleu" }, Lignes(Poste, "SELECT ID_PRODUITS, LIBELLE FROM produits"));
