@@ -216,6 +216,7 @@ namespace SilverToolSync
 				}
 				catch (Exception ex)
 				{
+					Thread.Sleep(10);
 				}
 			}
 		}
@@ -497,11 +498,11 @@ namespace SilverToolSync
 				AffecteLog();
 
 				//remise à 0 des champs poste sys_synchro de toutes les tables
-				okRetour = structureApplication.PurgeChampsLastSynchroPoste(mySqlServeur, ref messagesLog);
+				okRetour = structureApplication.PurgeChampsLastSynchroPoste(mySqlServeur, ref messagesLog) && okRetour;
 				AffecteLog();
 
 				//Suppression de toutes les tables silvertool dans la base poste
-				okRetour = structureApplication.SupprimeTables(mySqlPoste, ref messagesLog);
+				okRetour = structureApplication.SupprimeTables(mySqlPoste, ref messagesLog) && okRetour;
 				AffecteLog();
 
 				//sys_synchro_control initialisation
@@ -509,7 +510,7 @@ namespace SilverToolSync
 				structureApplication.SetNoSeriesSourcesSysteme(100);
 
 				//maj serveur poste_date_last_synchro = null
-				okRetour = structureApplication.DateDerniereSynchroNULL(mySqlServeur, ref messagesLog);
+				okRetour = structureApplication.DateDerniereSynchroNULL(mySqlServeur, ref messagesLog) && okRetour;
 				AffecteLog();
 
 				if (okRetour)
@@ -518,11 +519,11 @@ namespace SilverToolSync
 				//baisse flag desinstallation
 				if (!structureApplication.desactiverPosteOk)
 				{
-					okRetour = structureApplication.AbaisserFlagDesinstallationPoste(mySqlServeur, ref messagesLog);
+					okRetour = structureApplication.AbaisserFlagDesinstallationPoste(mySqlServeur, ref messagesLog) && okRetour;
 					AffecteLog();
 				}
 
-				FinScript(true, syncScript, _startChronoTime);
+				FinScript(okRetour, syncScript, _startChronoTime);
 			}
 			else if (structureApplication.desactiverPosteOk)
 			{
@@ -579,6 +580,11 @@ namespace SilverToolSync
 					Application.DoEvents();
 					okOperation = structureApplication.GetArchiveSourceSysteme(mySqlServeur, ref messagesLog, noSerieSync);
 					AffecteLog();
+					if (!okOperation)
+					{
+						FinScript(false, syncScript, _startChronoTime);
+						return;
+					}
 
 					string fichierSyncZip = Application.StartupPath + "\\install\\silvertool-sync.zip";
 					try
@@ -592,6 +598,7 @@ namespace SilverToolSync
 						messagesLog.Add(string.Format("!!!! ERREUR !!!! - {0}", ex.Message));
 						messagesLog.Add("**************************************************************************************************************");
 						messagesLog.Add("");
+						okOperation = false;
 					}
 
 					FileInfo fioSyncZip = new FileInfo(fichierSyncZip);
@@ -601,6 +608,12 @@ namespace SilverToolSync
 					}
 					catch (Exception ex)
 					{
+					}
+					if (!okOperation)
+					{
+						AffecteLog();
+						FinScript(false, syncScript, _startChronoTime);
+						return;
 					}
 
 
@@ -722,7 +735,8 @@ namespace SilverToolSync
 						Application.DoEvents();
 					}
 
-					if (activationPossible == true)
+					//après un changement de structure, réactivation à la fin de la restructuration (HttpRequestExecuteAsync)
+					if (activationPossible == true && changementStructureDeLaBaseDeDonnees == false)
 					{
 						activationPossible = false;
 						ReactivationUserPoste(structureApplication);
@@ -736,6 +750,9 @@ namespace SilverToolSync
 						messagesLog.Add("!!!! ERREUR !!!! - Script interrompu par l'utilisateur");
 						messagesLog.Add("**************************************************************************************************************");
 						AffecteLog();
+						//après un changement de structure, HttpRequestExecuteAsync termine le script
+						if (changementStructureDeLaBaseDeDonnees == false)
+							FinScript(false, syncScript,_startChronoTime);
 						return;
 					}
 
@@ -1176,6 +1193,8 @@ namespace SilverToolSync
 				this.structureApplication.desinstallerPosteOk = false;
 				this.structureApplication.desactiverPosteOk = false;
 
+				try
+				{
 				if (reader.HasRows)
 				{
 					// trace la colonne
@@ -1239,6 +1258,20 @@ namespace SilverToolSync
 						this.listeDescriptifsScripts.Add(silverSyncScript);
 						this.cboScriptSelectionne.Items.Add(silverSyncScript.nomScript);
 					}
+				}
+				}
+				catch (Exception ex)
+				{
+					//valeur illisible dans un script (ex : NULL) : le lecteur est fermé pour les requêtes suivantes
+					messagesLog.Add("");
+					messagesLog.Add("**************************************************************************************************************");
+					messagesLog.Add(string.Format("!!!! ERREUR !!!! - Lecture des scripts du poste : {0}", ex.Message));
+					messagesLog.Add("**************************************************************************************************************");
+					messagesLog.Add("");
+					reader.Close();
+					commandMysql.Dispose();
+
+					return false;
 				}
 
 				reader.Close();
@@ -1773,8 +1806,7 @@ namespace SilverToolSync
 
 						if (this.dateDerniereSynchroAuto.AddSeconds(frequenceScriptAuto) < dateCourant)//5 secs minimum en ligne de commande
 							ExecuteScript(ligCmdNomScriptAExecuter);
-						else
-							TimerSynchroAutomatique.Enabled = true;//pas encore l'heure : attente du prochain tick
+						TimerSynchroAutomatique.Enabled = true;//attente du prochain tick : le script est relancé à sa fréquence
 					}
 				}
 			}
@@ -1879,6 +1911,7 @@ namespace SilverToolSync
 			{
 				var wcfResponse = await httpClient.GetAsync(sURL);
 				contents = await wcfResponse.Content.ReadAsStringAsync();
+				ReactivationUserPoste(structureApplication);
 				if (contents != "ok")
 				{
 					AffecteLog("");
@@ -1894,6 +1927,7 @@ namespace SilverToolSync
 			}
 			catch (Exception ex)
 			{
+				ReactivationUserPoste(structureApplication);
 				AffecteLog("");
 				messagesLog.Add("**************************************************************************************************************");
 				messagesLog.Add(string.Format("!!!! ERREUR !!!! - {0}", ex.ToString()));

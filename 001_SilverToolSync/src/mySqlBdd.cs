@@ -138,7 +138,8 @@ namespace SilverToolSync
         /// <returns>the request insert created</returns>
         public string CreeRequeteInserts(MySqlCommand[] mySqlCommand, int nombreRequete)
         {
-            string requeteInserts = "Begin ";
+            // The statements are joined with ";" for one MySQL call, with no block around them.
+            string requeteInserts = "";
             // Inclusive bound: nombreRequete is the last index, and an empty CommandText ends the
             // list early.
             for (int i = 0; i <= nombreRequete; ++i)
@@ -151,7 +152,6 @@ namespace SilverToolSync
                 // Each command's text is cleared after use so the array can be refilled.
                 mySqlCommand[i].CommandText = "";
             }
-            requeteInserts += "End;";
             return requeteInserts;
         }
 

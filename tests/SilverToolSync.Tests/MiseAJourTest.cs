@@ -55,8 +55,11 @@ namespace SilverToolSync.Tests
             PublieArchive(100, "SYS-7", "config.conf", "bdd_serveur=serveur-central\nlangue=fr\n", "structure.sql", "");
 
             Demarre().ExecuteScript("S2");
+            // Les utilisateurs du poste restent désactivés jusqu'à la fin de la restructuration.
+            Assert.True(File.Exists(Path.Combine(dirSilvertool, "utilisateurs-desactives.flag")));
             AttendJournal();
 
+            Assert.False(File.Exists(Path.Combine(dirSilvertool, "utilisateurs-desactives.flag")));
             string[] config = File.ReadAllLines(Path.Combine(dirSilvertool, "dossiers", "demo", "system", "config.conf"));
             Assert.Contains("langue=fr", config);
             Assert.Contains("bdd_serveur=127.0.0.1", config);
@@ -127,6 +130,25 @@ namespace SilverToolSync.Tests
             Assert.False(Directory.Exists(Path.Combine(dossier, "install")));
             Assert.Contains("noSerieSync=SYNC-7", File.ReadAllLines(Path.Combine(dossier, SilverSyncStructureApplication.nomFichierIni)));
             Assert.Equal(new[] { "C1|Poste|01" }, Clients(Serveur));
+            Directory.Delete(dossier, true);
+        }
+
+        [Fact]
+        public void SilvertoolSync_ArchiveIllisible_EchecSansRelanceNiNumeroEnregistre()
+        {
+            string script = "S_" + Guid.NewGuid().ToString("N");
+            Script(script, "clients", 3);
+            Sql(Serveur, "INSERT INTO sys_synchro_archives (SYS_TYPE_ARCHIVE, SYS_NO_SERIE, SYS_ARCHIVE) VALUES (200, 'SYNC-8', 'pas une archive zip')");
+            string dossier = InstallePrograme();
+            File.Copy(Path.Combine(Application.StartupPath, SilverSyncStructureApplication.nomFichierIni), Path.Combine(dossier, SilverSyncStructureApplication.nomFichierIni));
+
+            Lance(dossier, "Silvertool-sync.exe", "-F " + script);
+
+            string log = Path.Combine(dossier, "Silvertool-sync.log");
+            Assert.True(Attend(() => File.Exists(log) && File.ReadAllText(log).Contains("FIN DU PROCESSUS")));
+            Process.Start("pkill", "-f " + script).WaitForExit();
+            Assert.StartsWith("ECHEC", Lignes(Serveur, "SELECT SYS_STATUT FROM sys_synchro_journal")[0]);
+            Assert.DoesNotContain("SYNC-8", File.ReadAllText(Path.Combine(dossier, SilverSyncStructureApplication.nomFichierIni)));
             Directory.Delete(dossier, true);
         }
 

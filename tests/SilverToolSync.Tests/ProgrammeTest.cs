@@ -127,14 +127,17 @@ namespace SilverToolSync.Tests
             ScriptAutomatique();
             SyncMainPanel fenetre = Demarre("-A");
 
-            // Premier tick avant l'échéance, puis le suivant une fois la fréquence écoulée, si la minuterie tourne encore.
+            // Premier tick avant l'échéance, puis les suivants une fois la fréquence écoulée, si la minuterie tourne encore.
             Appelle(fenetre, "TimerDeclenchementSynchro_Tick", null, EventArgs.Empty);
             Assert.Equal(0, NbExecutions());
-            fenetre.dateDerniereSynchroAuto = DateTime.Now.AddSeconds(-61);
-            if (fenetre.TimerSynchroAutomatique.Enabled)
-                Appelle(fenetre, "TimerDeclenchementSynchro_Tick", null, EventArgs.Empty);
+            for (int i = 0; i < 2; i++)
+            {
+                fenetre.dateDerniereSynchroAuto = DateTime.Now.AddSeconds(-61);
+                if (fenetre.TimerSynchroAutomatique.Enabled)
+                    Appelle(fenetre, "TimerDeclenchementSynchro_Tick", null, EventArgs.Empty);
+            }
 
-            Assert.Equal(new[] { "AUTO" }, Lignes(Serveur, "SELECT SYS_NOM_SCRIPT FROM sys_synchro_journal"));
+            Assert.Equal(new[] { "AUTO", "AUTO" }, Lignes(Serveur, "SELECT SYS_NOM_SCRIPT FROM sys_synchro_journal"));
         }
 
         [Fact]
