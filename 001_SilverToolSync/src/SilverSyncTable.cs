@@ -904,14 +904,17 @@ namespace SilverToolSync
                     Application.DoEvents();
 
                     int tailleReelle = nbTotal - noDebut > this.maxTailleFlux ? this.maxTailleFlux : nbTotal - noDebut;
-                    // Each chunk's bytes are written as a hexadecimal literal and appended with
+                    // Each chunk's bytes go as they are in a parameter and are appended with
                     // CONCAT; a 2 500 000-byte blob with a budget of 1 000 000 goes in chunks of
                     // 1 000 000, 1 000 000 and 500 000.
-                    string valeurUpdate = BitConverter.ToString(unChampLongBlob.contenuBlob.Skip(noDebut).Take(this.maxTailleFlux).ToArray()).Replace("-", "");
+                    byte[] valeurUpdate = unChampLongBlob.contenuBlob.Skip(noDebut).Take(this.maxTailleFlux).ToArray();
+                    if (!commandInsert.Parameters.Contains("@blocLongblob"))
+                        commandInsert.Parameters.Add("@blocLongblob", MySqlDbType.LongBlob);
+                    commandInsert.Parameters["@blocLongblob"].Value = valeurUpdate;
 
                     // The field already holds the empty value bound at insert or update, and
                     // chunks are appended after it.
-                    commandInsert.CommandText = "UPDATE " + this.nomTable + " SET " + unChampLongBlob.nomChamp + "= CONCAT(" + unChampLongBlob.nomChamp + ", 0x" + valeurUpdate + ") WHERE " + nomIdTable + " = '" + MySqlHelper.EscapeString(valeurIdTable ?? "") + "'";
+                    commandInsert.CommandText = "UPDATE " + this.nomTable + " SET " + unChampLongBlob.nomChamp + "= CONCAT(" + unChampLongBlob.nomChamp + ", @blocLongblob) WHERE " + nomIdTable + " = '" + MySqlHelper.EscapeString(valeurIdTable ?? "") + "'";
 
                     if (connexionSiteMisAJour.ExecRequeteDirecte(ref commandInsert, ref messagesLog, null) == -1)
                         return false; // Erreur insertion
