@@ -936,8 +936,9 @@ namespace SilverToolSync
         /// <param name="indice">binding a unique identifier to a parameter when inserting multiple records at once via a query</param>
         public void InitParametersCommand(ref MySqlCommand command, SilverSyncChamp unChamp, int indice = -1)
         {
-            // Only these type names get a parameter; SHOW FULL COLUMNS gives full types such as
+            // These type names get a typed parameter; SHOW FULL COLUMNS gives full types such as
             // "varchar(50)", so the stored type must be reduced to these bare names for a match.
+            // Any other type (text, bigint, tinyint...) takes the type of the value it is given.
             if (unChamp.type == "blob")
                 command.Parameters.Add("@" + unChamp.nomChamp + (indice != -1 ? "_" + Convert.ToString(indice) : ""), MySqlDbType.Blob);
             else if (unChamp.type == "longblob")
@@ -960,6 +961,8 @@ namespace SilverToolSync
                 command.Parameters.Add("@" + unChamp.nomChamp + (indice != -1 ? "_" + Convert.ToString(indice) : ""), MySqlDbType.Float);
             else if (unChamp.type == "decimal")
                 command.Parameters.Add("@" + unChamp.nomChamp + (indice != -1 ? "_" + Convert.ToString(indice) : ""), MySqlDbType.Decimal);
+            else
+                command.Parameters.AddWithValue("@" + unChamp.nomChamp + (indice != -1 ? "_" + Convert.ToString(indice) : ""), null);
         }
 
         /// <summary>
@@ -1086,7 +1089,7 @@ namespace SilverToolSync
                 {
                     command.Parameters["@" + nomChamp + (indice != -1 ? "_" + Convert.ToString(indice) : "")].Value = objet;
                     if (objet != DBNull.Value)
-                        tailleEnregistrement += ((string)objet).Length;
+                        tailleEnregistrement += objet.ToString().Length;
                 }
             }
         }

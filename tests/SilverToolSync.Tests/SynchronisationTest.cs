@@ -89,6 +89,23 @@ namespace SilverToolSync.Tests
         }
 
         [Fact]
+        public void ColonnesText_Bigint_Tinyint_CopieesDansLesDeuxSens()
+        {
+            foreach (string nomBase in new[] { Serveur, Poste })
+                Sql(nomBase, "ALTER TABLE clients ADD NOTES text NULL, ADD VISITES bigint NOT NULL DEFAULT 0, ADD ACTIF tinyint(1) NOT NULL DEFAULT 1");
+            Client(Serveur, "C1", "Serveur", "01", "2026-01-02 10:00:00");
+            Sql(Serveur, "UPDATE clients SET NOTES = 'Note du serveur', VISITES = 12345678901, ACTIF = 0");
+            Client(Poste, "C2", "Poste", "02", "2026-01-02 10:00:00");
+
+            Demarre().ExecuteScript("CLIENTS_PRODUITS");
+
+            Assert.Equal(new[] { "SUCCES" }, Lignes(Serveur, "SELECT SYS_STATUT FROM sys_synchro_journal"));
+            string[] attendus = { "C1|Note du serveur|12345678901|0", "C2||0|1" };
+            Assert.Equal(attendus, Lignes(Poste, "SELECT ID_CLIENTS, NOTES, VISITES, ACTIF + 0 FROM clients ORDER BY ID_CLIENTS"));
+            Assert.Equal(attendus, Lignes(Serveur, "SELECT ID_CLIENTS, NOTES, VISITES, ACTIF + 0 FROM clients ORDER BY ID_CLIENTS"));
+        }
+
+        [Fact]
         public void Longblob_PlusGrandQueLeFluxMaximum_EnvoyeParBlocsOctetPourOctet()
         {
             foreach (string nomBase in new[] { Serveur, Poste })
