@@ -13,7 +13,7 @@ mariadb -uroot -e "CREATE USER IF NOT EXISTS 'silvertool'@'localhost' IDENTIFIED
 for base in silvertool_serveur silvertool_poste; do
   if ! mariadb -uroot -e "USE $base" 2>/dev/null; then
     mariadb -uroot -e "CREATE DATABASE $base"
-    mariadb -uroot $base < 001_SilverToolSync/sql/silvertool-sync.sql
+    mariadb -uroot $base < SilverToolSync/sql/silvertool-sync.sql
   fi
 done
 mariadb -uroot silvertool_serveur -e "INSERT IGNORE INTO clients VALUES
