@@ -21,21 +21,19 @@ namespace SilverToolSync
             ChampsPrioritaires_Objets champsPrioritaires_Objets;
             // Index into metaCible starts at 2, so the first two entries of metaCible are never
             // read here.
-            int _i = 2;
+            int indiceCible = 2;
 
             // The four sync stamps are added only when the server extraction succeeded, and they
             // precede the protected field values in the list.
             if (extractionDepuisServeurOk)
             {
                 champsPrioritaires_Objets = new ChampsPrioritaires_Objets();
-                champsPrioritaires_Objets.obj = new object();
                 champsPrioritaires_Objets.obj = dateDerniereSynchro;
                 champsPrioritaires_Objets.type = "date";
                 champsPrioritaires_Objets.nomChamp = "SYS_DATE_MODIFICATION";
                 champsPrioritaires_MajEnregSource.listeObjetsPrioritaires.Add(champsPrioritaires_Objets);
 
                 champsPrioritaires_Objets = new ChampsPrioritaires_Objets();
-                champsPrioritaires_Objets.obj = new object();
                 // The same sync date is stored twice, once as a date and once as a time of day for
                 // the separate hour column.
                 champsPrioritaires_Objets.obj = ConvertTime.ConvertDateTime2TimeSpan(dateDerniereSynchro);
@@ -44,14 +42,12 @@ namespace SilverToolSync
                 champsPrioritaires_MajEnregSource.listeObjetsPrioritaires.Add(champsPrioritaires_Objets);
 
                 champsPrioritaires_Objets = new ChampsPrioritaires_Objets();
-                champsPrioritaires_Objets.obj = new object();
                 champsPrioritaires_Objets.obj = dateDerniereSynchro;
                 champsPrioritaires_Objets.type = "datetime";
                 champsPrioritaires_Objets.nomChamp = "SYS_SYNCHRO_DATE_ENREG";
                 champsPrioritaires_MajEnregSource.listeObjetsPrioritaires.Add(champsPrioritaires_Objets);
 
                 champsPrioritaires_Objets = new ChampsPrioritaires_Objets();
-                champsPrioritaires_Objets.obj = new object();
                 champsPrioritaires_Objets.obj = codePoste;
                 champsPrioritaires_Objets.type = "varchar";
                 champsPrioritaires_Objets.nomChamp = "SYS_SYNCHRO_CODE_POSTE";
@@ -62,20 +58,19 @@ namespace SilverToolSync
             int i = 0;
             foreach (SilverSyncChamp champ in listeChamps)
             {
-                // Only protected fields consume a metaCible slot; i advances for every field, _i
-                // only for protected ones. With fields A, B (protected), C (protected), B compares
+                // Only protected fields consume a metaCible slot; i advances for every field,
+                // indiceCible only for protected ones. With fields A, B (protected), C (protected), B compares
                 // metaSource[1] with metaCible[2], and C compares metaSource[2] with metaCible[3].
                 if (champ.champProtegeOk)
                 {
                     // Equals is called on metaSource[i], so a null there throws; the comparison
                     // uses object equality, so boxed values of different types count as different.
-                    if (!metaSource[i].Equals(metaCible[_i])) importantesDifferences = true;
+                    if (!metaSource[i].Equals(metaCible[indiceCible])) importantesDifferences = true;
                     champsPrioritaires_Objets = new ChampsPrioritaires_Objets();
                     champsPrioritaires_MajEnregSource.listeObjetsPrioritaires.Add(champsPrioritaires_Objets);
-                    champsPrioritaires_Objets.obj = new object();
                     // The target value is recorded for every protected field, whether it differs
                     // or not.
-                    champsPrioritaires_Objets.obj = metaCible[_i++];
+                    champsPrioritaires_Objets.obj = metaCible[indiceCible++];
                     champsPrioritaires_Objets.type = champ.type;
                     champsPrioritaires_Objets.nomChamp = champ.nomChamp;
                 }
