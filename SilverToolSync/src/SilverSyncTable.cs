@@ -143,7 +143,7 @@ namespace SilverToolSync
             this.select = "";
 
             /* Priority fields protection activation */
-            string[] champsProtectionTemp = null; ;
+            string[] champsProtectionTemp = null;
             // Protected fields are those owned by the receiving side: the poste's list when
             // pulling from the server, the server's list when pushing to it.
             if (extractionDepuisServeurOk && !string.IsNullOrEmpty(this.instructions.champsPrioritairesPoste))
@@ -341,7 +341,7 @@ namespace SilverToolSync
                                                    mySqlBdd connexionSiteMisAJour, bool cancelReplaceOk, ref List<string> messagesLog,
                                                    Label lblProgression, Label lblProgression2, SilverSyncStructureApplication structureApplication)
         {
-            DateTime maintenant1 = DateTime.Now;
+            DateTime debutTraitement = DateTime.Now;
 
             // Each direction has its own per-record and per-chunk byte budget.
             this.maxTailleFlux = extractionDepuisServeurOk ? structureApplication.maxTailleFluxServeurPoste : structureApplication.maxTailleFluxPosteServeur;
@@ -631,8 +631,8 @@ namespace SilverToolSync
                 /* Special treatment for Sys multi-users table: carry the management data back to the server  : UTILISATEUR_PRINCIPAL */
                 if (this.nomTable == "sys_multi_users")
                 {
-                    MySqlCommand mySqlCommand1bis = new MySqlCommand();
-                    MySqlDataReader readerSelect1bis = null;
+                    MySqlCommand commandMultiUsers = new MySqlCommand();
+                    MySqlDataReader readerMultiUsers = null;
                     MySqlCommand commandMajUtilisateurPrincipal = new MySqlCommand();
 
                     List<List<string>> listeValeursIdParPID = new List<List<string>>();
@@ -641,21 +641,21 @@ namespace SilverToolSync
                     requete = "SELECT count(*) as nb, SYS_PID_TABLE_PRINCIPALE,ID_SYS_MULTI_USERS FROM " + nomTable;
                     requete += " WHERE UTILISATEUR_PRINCIPAL = 'X' GROUP BY SYS_PID_TABLE_PRINCIPALE HAVING nb > 1";
                     // On failure the error is already logged and the table's synchronisation fails.
-                    if (!connexionSiteMisAJour.ExecRequeteLecture(ref mySqlCommand1bis, ref readerSelect1bis, requete, ref messagesLog))
+                    if (!connexionSiteMisAJour.ExecRequeteLecture(ref commandMultiUsers, ref readerMultiUsers, requete, ref messagesLog))
                         return false;
-                    mySqlCommand1bis.Dispose();
+                    commandMultiUsers.Dispose();
 
-                    if (readerSelect1bis.HasRows)
+                    if (readerMultiUsers.HasRows)
                     {
-                        while (readerSelect1bis.Read())
+                        while (readerMultiUsers.Read())
                         {
                             List<string> element = new List<string>();
-                            element.Add(readerSelect1bis.GetString(1));
-                            element.Add(readerSelect1bis.GetString(2));
+                            element.Add(readerMultiUsers.GetString(1));
+                            element.Add(readerMultiUsers.GetString(2));
                             listeValeursIdParPID.Add(element);
                         }
                     }
-                    readerSelect1bis.Close();
+                    readerMultiUsers.Close();
 
                     foreach (List<string> element in listeValeursIdParPID)
                     {
@@ -669,10 +669,10 @@ namespace SilverToolSync
                     commandMajUtilisateurPrincipal.Dispose();
                 }
 
-                /* Calcul du traitemen */
-                DateTime maintenant2 = DateTime.Now;
+                /* Calcul de la durée du traitement */
+                DateTime finTraitement = DateTime.Now;
                 // Whole minutes, hours included, then seconds and milliseconds.
-                TimeSpan diff = maintenant2.Subtract(maintenant1);
+                TimeSpan diff = finTraitement.Subtract(debutTraitement);
                 messagesLog.Add(string.Format("Durée du traitement : {0} m - {1} s - {2} ms", Math.Floor(diff.TotalMinutes), diff.Seconds, diff.Milliseconds));
             }
             else
@@ -907,7 +907,7 @@ namespace SilverToolSync
                     // Each chunk's bytes go as they are in a parameter and are appended with
                     // CONCAT; a 2 500 000-byte blob with a budget of 1 000 000 goes in chunks of
                     // 1 000 000, 1 000 000 and 500 000.
-                    byte[] valeurUpdate = unChampLongBlob.contenuBlob.Skip(noDebut).Take(this.maxTailleFlux).ToArray();
+                    byte[] valeurUpdate = unChampLongBlob.contenuBlob.Skip(noDebut).Take(tailleReelle).ToArray();
                     if (!commandInsert.Parameters.Contains("@blocLongblob"))
                         commandInsert.Parameters.Add("@blocLongblob", MySqlDbType.LongBlob);
                     commandInsert.Parameters["@blocLongblob"].Value = valeurUpdate;
@@ -1031,14 +1031,12 @@ namespace SilverToolSync
                     /* Taille du fichier > Max Tailles d'un enregistrement */
                     if (objet != DBNull.Value && this.maxTailleFlux != 0 && tailleEnregistrement + ((byte[])objet).Length > this.maxTailleFlux)
                     {
-                        GestionTailleChampBlob temp = new GestionTailleChampBlob();
-                        temp.contenuBlob = (byte[])objet;
-                        temp.nomChamp = nomChamp;
-                        this.listeGestionTailleChampBlob.Add(temp);
+                        GestionTailleChampBlob unChampLongBlob = new GestionTailleChampBlob();
+                        unChampLongBlob.contenuBlob = (byte[])objet;
+                        unChampLongBlob.nomChamp = nomChamp;
+                        this.listeGestionTailleChampBlob.Add(unChampLongBlob);
 
-                        byte[] choix = new byte[0];
-
-                        command.Parameters["@" + nomChamp + (indice != -1 ? "_" + Convert.ToString(indice) : "")].Value = choix;
+                        command.Parameters["@" + nomChamp + (indice != -1 ? "_" + Convert.ToString(indice) : "")].Value = new byte[0];
                         // The deferred size is still counted, so this record closes the current
                         // batch and its blobs are sent right after.
                         tailleEnregistrement += ((byte[])objet).Length;
@@ -1236,11 +1234,11 @@ namespace SilverToolSync
             if (!string.IsNullOrEmpty(valeurDateModif))
             {
                 // The date is read from the invariant MM/DD/YYYY text layout given by the caller.
-                int montPHP = int.Parse(valeurDateModif.Substring(0, 2));
-                int dayPHP = int.Parse(valeurDateModif.Substring(3, 2));
-                int yearPHP = int.Parse(valeurDateModif.Substring(6, 4));
+                int moisModif = int.Parse(valeurDateModif.Substring(0, 2));
+                int jourModif = int.Parse(valeurDateModif.Substring(3, 2));
+                int anneeModif = int.Parse(valeurDateModif.Substring(6, 4));
 
-                dateModif = new DateTime(yearPHP, montPHP, dayPHP, 0, 0, 0);
+                dateModif = new DateTime(anneeModif, moisModif, jourModif, 0, 0, 0);
             }
             else
             {
@@ -1268,23 +1266,23 @@ namespace SilverToolSync
                 readerSelect.Read();
                 readerSelect.GetValues(metaCible);
 
-                string temp = Convert.ToString(metaCible[0], CultureInfo.InvariantCulture);
-                if (!string.IsNullOrEmpty(temp))
+                string valeurCible = Convert.ToString(metaCible[0], CultureInfo.InvariantCulture);
+                if (!string.IsNullOrEmpty(valeurCible))
                 {
-                    int montPHP = int.Parse(temp.Substring(0, 2));
-                    int dayPHP = int.Parse(temp.Substring(3, 2));
-                    int yearPHP = int.Parse(temp.Substring(6, 4));
+                    int moisModif = int.Parse(valeurCible.Substring(0, 2));
+                    int jourModif = int.Parse(valeurCible.Substring(3, 2));
+                    int anneeModif = int.Parse(valeurCible.Substring(6, 4));
 
-                    dateModif = new DateTime(yearPHP, montPHP, dayPHP, 0, 0, 0);
+                    dateModif = new DateTime(anneeModif, moisModif, jourModif, 0, 0, 0);
                 }
                 else
                 {
                     dateModif = new DateTime(1980, 1, 1, 0, 0, 0);
                 }
 
-                temp = metaCible[1].ToString();
-                if (!string.IsNullOrEmpty(temp) && temp != "00:00:00")
-                    heureModif = Convert.ToDateTime(temp);
+                valeurCible = metaCible[1].ToString();
+                if (!string.IsNullOrEmpty(valeurCible) && valeurCible != "00:00:00")
+                    heureModif = Convert.ToDateTime(valeurCible);
                 else
                     heureModif = new DateTime(1980, 1, 1, 0, 0, 0);
 
