@@ -180,10 +180,6 @@ namespace SilverToolSync
 
                 if (!string.IsNullOrEmpty(structureApplication.dirSilvertool) && Directory.Exists(structureApplication.dirSilvertool))
                 {
-                    string str = structureApplication.dirSilvertool;
-                    if (str.Substring(str.Length - 1, 1) == "\\")
-                        str += str.Substring(0, str.Length - 1);
-
                     watcherTriggerSynchro.Path = structureApplication.dirSilvertool;
                     watcherTriggerSynchro.EnableRaisingEvents = true;
                 }
@@ -366,9 +362,9 @@ namespace SilverToolSync
 				return;
 			}
 
-			SilverSyncScript ssc = RendSilverSyncScript(nomScript);
+			SilverSyncScript syncScript = RendSilverSyncScript(nomScript);
 
-			this.Synchronisation(ssc, startChrono);
+			this.Synchronisation(syncScript, startChrono);
 		}
 
 		public void FinScript(bool succesScriptOk, SilverSyncScript syncScript, DateTime _startChronoTime, bool transmissionJournalServeurOk = true)
@@ -1070,13 +1066,13 @@ namespace SilverToolSync
 				nomScriptSelectionne = "";
 
 			//test si champ "SYS_HEURES_INDISPONIBILITE" est dispo dans table "sys_synchro_scripts_names"
-			bool test1 = ChampDispoDansTableOk(mySqlServeur, "sys_synchro_scripts_names", "SYS_HEURES_INDISPONIBILITE");
+			bool champHeuresIndisponibiliteOk = ChampDispoDansTableOk(mySqlServeur, "sys_synchro_scripts_names", "SYS_HEURES_INDISPONIBILITE");
 
 			//chargement des noms de scripts
 			string requeteStr = "SELECT sys_synchro_scripts_names.SYS_NOM_SCRIPT, sys_synchro_scripts_names.SYS_DESCRIPTIF_SCRIPT, sys_synchro_parametres_details.SYS_EXECUTION_AUTOMATIQUE_OK, sys_synchro_parametres_details.SYS_FREQUENCE_EXECUTION_AUTO"
 				+ ", sys_synchro_parametres_details.SYS_HISTO_SYNCHRO, sys_synchro_parametres_details.SYS_NOTIFICATION_EXECUTION, sys_synchro_parametres_details.SYS_DATE_SYNCHRO_POSTE, sys_synchro_parametres.SYS_DESACTIVER_POSTE, sys_synchro_parametres.SYS_DESINSTALLER_POSTE"
 				+ ", sys_synchro_parametres_details.SYS_HISTO_NB_SUCCES, sys_synchro_parametres_details.SYS_HISTO_NB_ECHECS";
-			if (test1)
+			if (champHeuresIndisponibiliteOk)
 				requeteStr += ", sys_synchro_scripts_names.SYS_HEURES_INDISPONIBILITE";
 			requeteStr += " FROM sys_synchro_parametres, sys_synchro_parametres_details, sys_synchro_scripts_names"
 				+ " WHERE sys_synchro_parametres.ID_SYS_SYNCHRO_PARAMETRES = sys_synchro_parametres_details.PID_SYS_SYNCHRO_PARAMETRES"
@@ -1118,7 +1114,7 @@ namespace SilverToolSync
 						silverSyncScript.descriptif = strTabDetailEnreg[1];
 						if (!hasAutoExecution)
 						{
-							hasAutoExecution = (strTabDetailEnreg[2] == "X" ? true : false);
+							hasAutoExecution = strTabDetailEnreg[2] == "X";
 							if (hasAutoExecution)
 							{
 								this.frequenceScriptAuto = Convert.ToInt32(strTabDetailEnreg[3]);
@@ -1161,7 +1157,7 @@ namespace SilverToolSync
 						if (silverSyncScript.nbHistoEchecs == 0)
 							silverSyncScript.nbHistoEchecs = 1;
 
-						if (test1)
+						if (champHeuresIndisponibiliteOk)
 							silverSyncScript.heuresIndisponibilite = strTabDetailEnreg[11];
 
 						if (silverSyncScript.notificationSynchroManuelle != 1)
@@ -1206,7 +1202,7 @@ namespace SilverToolSync
 						silverSyncScript.descriptif = reader.GetString(1);
 						if (!hasAutoExecution)
 						{
-							hasAutoExecution = (reader.GetString(2) == "X" ? true : false);
+							hasAutoExecution = reader.GetString(2) == "X";
 							if (hasAutoExecution)
 							{
 								this.frequenceScriptAuto = reader.GetInt32(3);
@@ -1249,7 +1245,7 @@ namespace SilverToolSync
 						if (silverSyncScript.nbHistoEchecs == 0)
 							silverSyncScript.nbHistoEchecs = 1;
 
-						if (test1 == true)
+						if (champHeuresIndisponibiliteOk == true)
 							silverSyncScript.heuresIndisponibilite = reader.GetString(11);
 
 						if (silverSyncScript.notificationSynchroManuelle != 1)
@@ -1354,22 +1350,22 @@ namespace SilverToolSync
 		private bool ChargeContenuScript(mySqlBdd mySqlServeur, string nomScript, ref List<SilverSyncScriptInstructions> listScriptsIntructions)
 		{
 			//test si champ "SYS_MODE_ECHANGE" est dispo dans table "sys_synchro_scripts_instructions"
-			bool test1 = ChampDispoDansTableOk(mySqlServeur, "sys_synchro_scripts_instructions", "SYS_MODE_ECHANGE");
-			bool test2 = ChampDispoDansTableOk(mySqlServeur, "sys_synchro_scripts_instructions", "SYS_TAILLE_PAQUET_HTTP_EXTRACTION_POSTE");
-			bool test3 = ChampDispoDansTableOk(mySqlServeur, "sys_synchro_scripts_instructions", "SYS_TAILLE_PAQUET_HTTP_INTEGRATION_POSTE");
-			bool test4 = ChampDispoDansTableOk(mySqlServeur, "sys_synchro_scripts_instructions", "SYS_TAILLE_PAQUET_HTTP_EXTRACTION_SERVEUR");
-			bool test5 = ChampDispoDansTableOk(mySqlServeur, "sys_synchro_scripts_instructions", "SYS_TAILLE_PAQUET_HTTP_INTEGRATION_SERVEUR");
+			bool champModeEchangeOk = ChampDispoDansTableOk(mySqlServeur, "sys_synchro_scripts_instructions", "SYS_MODE_ECHANGE");
+			bool champTaillePaquetExtractionPosteOk = ChampDispoDansTableOk(mySqlServeur, "sys_synchro_scripts_instructions", "SYS_TAILLE_PAQUET_HTTP_EXTRACTION_POSTE");
+			bool champTaillePaquetIntegrationPosteOk = ChampDispoDansTableOk(mySqlServeur, "sys_synchro_scripts_instructions", "SYS_TAILLE_PAQUET_HTTP_INTEGRATION_POSTE");
+			bool champTaillePaquetExtractionServeurOk = ChampDispoDansTableOk(mySqlServeur, "sys_synchro_scripts_instructions", "SYS_TAILLE_PAQUET_HTTP_EXTRACTION_SERVEUR");
+			bool champTaillePaquetIntegrationServeurOk = ChampDispoDansTableOk(mySqlServeur, "sys_synchro_scripts_instructions", "SYS_TAILLE_PAQUET_HTTP_INTEGRATION_SERVEUR");
 
 			string requeteStr = "SELECT SYS_NOM_TABLE, SYS_NOM_TABLE_PARTIEL, SYS_REQUETE_EXTRACTION_FROM, SYS_REQUETE_EXTRACTION_WHERE, SYS_TYPE_SYNCHRO, SYS_CHAMPS_PRIORITAIRES_SERVEUR, SYS_CHAMPS_PRIORITAIRES_POSTE, SYS_LISTE_TABLES_EXCLUES";
-			if (test1 == true)
+			if (champModeEchangeOk == true)
 				requeteStr += ", sys_synchro_scripts_instructions.SYS_MODE_ECHANGE";
-			if (test2 == true)
+			if (champTaillePaquetExtractionPosteOk == true)
 				requeteStr += ", sys_synchro_scripts_instructions.SYS_TAILLE_PAQUET_HTTP_EXTRACTION_POSTE";
-			if (test3 == true)
+			if (champTaillePaquetIntegrationPosteOk == true)
 				requeteStr += ", sys_synchro_scripts_instructions.SYS_TAILLE_PAQUET_HTTP_INTEGRATION_POSTE";
-			if (test4 == true)
+			if (champTaillePaquetExtractionServeurOk == true)
 				requeteStr += ", sys_synchro_scripts_instructions.SYS_TAILLE_PAQUET_HTTP_EXTRACTION_SERVEUR";
-			if (test5 == true)
+			if (champTaillePaquetIntegrationServeurOk == true)
 				requeteStr += ", sys_synchro_scripts_instructions.SYS_TAILLE_PAQUET_HTTP_INTEGRATION_SERVEUR";
 
 			requeteStr += " FROM sys_synchro_scripts_instructions, sys_synchro_scripts_names"
@@ -1409,27 +1405,27 @@ namespace SilverToolSync
 
 						//mode echange "serveur" ou "webservices"
 						int indiceTabCol = 7;
-						if (test1)
+						if (champModeEchangeOk)
 						{
 							indiceTabCol = indiceTabCol + 1;
 							scriptInstructions.modeEchange = Convert.ToInt32(strTabDetailEnreg[indiceTabCol]);
 						}
-						if (test2)
+						if (champTaillePaquetExtractionPosteOk)
 						{
 							indiceTabCol = indiceTabCol + 1;
 							scriptInstructions.wsTaillePaquetExtractionPoste = Convert.ToInt32(strTabDetailEnreg[indiceTabCol]);
 						}
-						if (test3)
+						if (champTaillePaquetIntegrationPosteOk)
 						{
 							indiceTabCol = indiceTabCol + 1;
 							scriptInstructions.wsTaillePaquetIntegrationPoste = Convert.ToInt32(strTabDetailEnreg[indiceTabCol]);
 						}
-						if (test4)
+						if (champTaillePaquetExtractionServeurOk)
 						{
 							indiceTabCol = indiceTabCol + 1;
 							scriptInstructions.wsTaillePaquetExtractionServeur = Convert.ToInt32(strTabDetailEnreg[indiceTabCol]);
 						}
-						if (test5)
+						if (champTaillePaquetIntegrationServeurOk)
 						{
 							indiceTabCol = indiceTabCol + 1;
 							scriptInstructions.wsTaillePaquetIntegrationServeur = Convert.ToInt32(strTabDetailEnreg[indiceTabCol]);
@@ -1471,27 +1467,27 @@ namespace SilverToolSync
 
 						//mode echange "serveur" ou "webservices"
 						int indiceTabCol = 7;
-						if (test1)
+						if (champModeEchangeOk)
 						{
 							indiceTabCol = indiceTabCol + 1;
 							scriptInstructions.modeEchange = reader.GetInt32(indiceTabCol);
 						}
-						if (test2)
+						if (champTaillePaquetExtractionPosteOk)
 						{
 							indiceTabCol = indiceTabCol + 1;
 							scriptInstructions.wsTaillePaquetExtractionPoste = reader.GetInt32(indiceTabCol);
 						}
-						if (test3)
+						if (champTaillePaquetIntegrationPosteOk)
 						{
 							indiceTabCol = indiceTabCol + 1;
 							scriptInstructions.wsTaillePaquetIntegrationPoste = reader.GetInt32(indiceTabCol);
 						}
-						if (test4)
+						if (champTaillePaquetExtractionServeurOk)
 						{
 							indiceTabCol = indiceTabCol + 1;
 							scriptInstructions.wsTaillePaquetExtractionServeur = reader.GetInt32(indiceTabCol);
 						}
-						if (test5)
+						if (champTaillePaquetIntegrationServeurOk)
 						{
 							indiceTabCol = indiceTabCol + 1;
 							scriptInstructions.wsTaillePaquetIntegrationServeur = reader.GetInt32(indiceTabCol);
@@ -1716,10 +1712,8 @@ namespace SilverToolSync
 				System.Windows.Forms.ToolTip toolTip1 = new System.Windows.Forms.ToolTip();
 				toolTip1.SetToolTip(this.imgExecuteScript, "Exécution du script sélectionné");
 
-				System.Windows.Forms.ToolTip toolTip2 = new System.Windows.Forms.ToolTip();
 				toolTip1.SetToolTip(this.imgActualiseListeScripts, "Actualise la liste des scripts");
 
-				System.Windows.Forms.ToolTip toolTip3 = new System.Windows.Forms.ToolTip();
 				toolTip1.SetToolTip(this.imgCancelScript, "Annulation du script en cours");
 			}
 			catch (Exception ex)
@@ -1833,7 +1827,6 @@ namespace SilverToolSync
 				{
 					if (unScript.notificationSynchroManuelle > 1 && unScript.notificationSynchroManuelle <= 4)
 					{
-						bool ok = false;
 						DateTime maintenant = System.DateTime.Now;
 						DateTime dateJourCourant = new DateTime(maintenant.Year, maintenant.Month, maintenant.Day);
 						DateTime dateJourDerniereSynchro = new DateTime(unScript.dateDerniereSynchro.Year, unScript.dateDerniereSynchro.Month, unScript.dateDerniereSynchro.Day);
@@ -1852,9 +1845,6 @@ namespace SilverToolSync
 						}
 
 						if (dateJourDerniereSynchro < dateJourCourant)
-							ok = true;
-
-						if (ok)
 						{
 							notificationsListView.Add(unScript);
 						}
@@ -1909,8 +1899,8 @@ namespace SilverToolSync
 			String contents = "";
 			try
 			{
-				var wcfResponse = await httpClient.GetAsync(sURL);
-				contents = await wcfResponse.Content.ReadAsStringAsync();
+				var httpResponse = await httpClient.GetAsync(sURL);
+				contents = await httpResponse.Content.ReadAsStringAsync();
 				ReactivationUserPoste(structureApplication);
 				if (contents != "ok")
 				{
