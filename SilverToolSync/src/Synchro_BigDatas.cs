@@ -37,7 +37,7 @@ namespace SilverToolSync
             {
                 int nbEnreg = 0;
                 // If the reply is not a number, nbEnreg stays 0 and the transfer continues anyway.
-                bool ok = Int32.TryParse(reponseGetNombre, out nbEnreg);
+                Int32.TryParse(reponseGetNombre, out nbEnreg);
 
                 //****************************************************************
                 //Récupération du résultat de l'extraction des datas
@@ -50,10 +50,10 @@ namespace SilverToolSync
 
                 // The old stream.txt is removed before unzipping so the extraction writes a fresh
                 // file; a failed delete is ignored.
-                FileInfo asmFileInfo = new FileInfo(Application.StartupPath + "\\tmp\\stream.txt");
-                if (asmFileInfo.Exists)
+                FileInfo streamTxtInfo = new FileInfo(Application.StartupPath + "\\tmp\\stream.txt");
+                if (streamTxtInfo.Exists)
                 {
-                    try { asmFileInfo.Delete(); }
+                    try { streamTxtInfo.Delete(); }
                     catch (Exception) { }
                 }
 
@@ -74,7 +74,7 @@ namespace SilverToolSync
                     return false;
                 }
 
-                int farFar = 0;
+                int nbEnregLus = 0;
                 string[] stringSeparators = new string[] { "#s|E%p#" };
 
                 StreamReader stream = new StreamReader(Application.StartupPath + "\\tmp\\stream.txt");
@@ -101,8 +101,7 @@ namespace SilverToolSync
                     }
                     Console.WriteLine(line);
                     logFile.AjouteLigne(line, false, null);
-                    // farFar counts the records read from the file.
-                    farFar++;
+                    nbEnregLus++;
                 }
                 stream.Close();
 

@@ -160,29 +160,29 @@ namespace SilverToolSync
                         break;
                     if (nbEnregASimporter > 0)
                     {
-                        string retJson = "";
+                        string paramTransfert = "";
                         string leRetour = "";
                         int     indice = 0;
                         while (nbEnregASimporter > 0)
                         {
-                            retJson = "taille-paquet-extraction=" + Convert.ToString(tailleMaxiPaquet);
+                            paramTransfert = "taille-paquet-extraction=" + Convert.ToString(tailleMaxiPaquet);
                             // ajout paramètres passés sur la requête précédente
-                            retJson += "&codePoste=" + syncTable.structureApplication.codePoste;
-                            retJson += "&indice-debut=" + Convert.ToString(indice);
-                            string  retbis = "";
+                            paramTransfert += "&codePoste=" + syncTable.structureApplication.codePoste;
+                            paramTransfert += "&indice-debut=" + Convert.ToString(indice);
+                            string  retourPaquet = "";
                             // récupérer le paquet 
                             if (applExterne.GetWebServiceDatas(extractionDepuisServeurOk ? structureApplication.paramServeur : structureApplication.paramPoste,
                                                                     uriSource,
-                                                                    retJson,
+                                                                    paramTransfert,
                                                                     "transfert-stream-export",
                                                                     ref messagesLog,
                                                                     true,
-                                                                    ref retbis) == false)
+                                                                    ref retourPaquet) == false)
                             {
                                 bOk = false;
                                 break;
                             }
-                            leRetour += retbis;
+                            leRetour += retourPaquet;
                             indice += tailleMaxiPaquet;
                             if (indice > nbEnregASimporter)
                                 break;
@@ -242,7 +242,7 @@ namespace SilverToolSync
             {
                 messagesLog.Add("Aucun enregistrement extrait - aucune mise à jour effectuée");
             }
-            return (bOk ? true : false);
+            return bOk;
         }
         // =============================================================================================================
         public bool ImportData(   String              data,
