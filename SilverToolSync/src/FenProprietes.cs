@@ -86,7 +86,7 @@ namespace SilverToolSync
             structureApplication.urlWebservicePoste += "sources/webservices/sync-webservices.php";
 
             // Web service mode is stored unless the direct access button is checked.
-            structureApplication.typeAccesWebservice = radAccesDirectBDD.Checked ? false : true;
+            structureApplication.typeAccesWebservice = !radAccesDirectBDD.Checked;
 
             // controles de cohérence sur les tailles des flux d'échanges
             // si la taille est supérieure à zéro et inférieure à 10000 octets on force à 10000
@@ -113,7 +113,7 @@ namespace SilverToolSync
             
             // Every value above is applied before the file is written and the local configuration
             // is refreshed.
-            structureApplication.SauveStructure("SilverTool-sync.ini");
+            structureApplication.SauveStructure(SilverSyncStructureApplication.nomFichierIni);
 
             structureApplication.MajConfigConfLocal();
             
