@@ -343,6 +343,7 @@ namespace SilverToolSync
 
 			this.cboScriptSelectionne.Enabled = false;
 			this.imgExecuteScript.Enabled = false;
+			this.imgExecuteScript.Capture = false;//rend la souris prise par le clic sur l'image : le clic suivant, sur l'arrêt du script, ne doit pas relancer le script
 			this.imgCancelScript.Visible = true;
 
 			Cursor.Current = Cursors.WaitCursor;

@@ -89,6 +89,10 @@ namespace SilverToolSync.Tests
             Script("S2", "clients", 2);
             Client(Serveur, "C1", "Serveur", "01", "2026-01-01 10:00:00");
             SyncMainPanel fenetre = Demarre();
+            // Le clic sur l'image d'exécution lui donne la souris; le clic suivant, sur l'arrêt, ne doit pas lui revenir.
+            PictureBox imageExecution = Champ<PictureBox>(fenetre, "imgExecuteScript");
+            imageExecution.Capture = true;
+            bool sourisRendue = false;
             // L'utilisateur confirme l'annulation pendant le script.
             System.Windows.Forms.Timer utilisateur = new System.Windows.Forms.Timer { Interval = 1 };
             utilisateur.Tick += (sender, e) =>
@@ -96,12 +100,14 @@ namespace SilverToolSync.Tests
                 if (!fenetre.synchroEnCoursOk)
                     return;
                 utilisateur.Stop();
+                sourisRendue = !imageExecution.Capture;
                 Appelle(new FAnnulerScript(fenetre), "btnOui_Click", null, EventArgs.Empty);
             };
             utilisateur.Start();
 
             fenetre.ExecuteScript("S2");
 
+            Assert.True(sourisRendue);
             Assert.Contains("!!!! ERREUR !!!! - Script interrompu par l'utilisateur", Log());
             Assert.Empty(Clients(Poste));
             Assert.StartsWith("ECHEC", Lignes(Serveur, "SELECT SYS_STATUT FROM sys_synchro_journal")[0]);
